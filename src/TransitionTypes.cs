@@ -1,0 +1,8 @@
+[System.Serializable]
+public enum TransitionTypes
+{
+	ZipRight,
+	ZipLeft,
+	Fade,
+	none
+}
