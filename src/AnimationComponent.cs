@@ -84,5 +84,6 @@ public enum DamageCategory
 {
  light,
  medium,
- heavy
+ heavy,
+ Poke
 }

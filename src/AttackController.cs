@@ -577,7 +577,7 @@ public class AttackController : MonoBehaviour, IControllable
         AttackData ad = new AttackData
         {
             Damage = ac.DamageCategory.Damage(AttackPower) + ac.BonusDamage,
-            ForceAndDirection = pc.Forward * ac.DamageCategory.KBForce() + ac.BonusKnockback,
+            ForceAndDirection = (ac.DamageCategory.KBForce() + ac.BonusKnockback) * pc.Forward,
             VerticalForce = ac.verticalKnockback,
             Source = gameObject,
             StunFrames = ac.DamageCategory.StunFrames(),
@@ -786,7 +786,7 @@ public class AttackController : MonoBehaviour, IControllable
                 attackData.Damage -= BlockStrength / 3;
             }
             // Above Normal difficulty, an early block regains 1 mana.
-            if (Difficulty.DifficultyLevel > DifficultySetting.Normal && blockDuration < 15)
+            if (Difficulty.DifficultyLevel > Difficulty.Level.medium && blockDuration < 15)
             {
                 mana.Recover(1);
             }

@@ -252,7 +252,7 @@ public class Blob : MobileEnemy
         Animator.SetTrigger("Flinch");
         Animator.ResetTrigger("QuickAttack");
         // Marked airborne when knocked upward.
-        Animator.SetBool("Grounded", VMomentum > 0);
+        Animator.SetBool("Grounded", VMomentum <= 0);
         Animator.SetBool("KO", KO);
         if (KO)
             GetComponent<Collider2D>().enabled = false;

@@ -100,7 +100,7 @@ public class BossBlob : MobileEnemy
             HMomentum = Aggro * -1;
             return;
         }
-        if (HMomentum < 0.1f)
+        if (HMomentum < -0.1f)
         {
             HMomentum = Aggro;
             return;

@@ -157,6 +157,7 @@ public class CheatCodes : MonoBehaviour
 
         var hp = player.GetComponent<Health>();
         hp.bonusHealth = 20;
+        hp.RefreshBonusHealth();
         hp.Heal(999);
     }
 

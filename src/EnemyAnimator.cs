@@ -37,6 +37,7 @@ public class EnemyAnimator : MonoBehaviour
     void Start()
     {
         player = GetComponent<AttackPatternPlayer>();
+        if (player) { player.OnStart += _ => OnStart(); player.OnLandCancel += _ => OnLandCancel(); }
         Animator = GetComponent<Animator>();
         health = GetComponent<Health>();
         health.OnStruck += OnHurt;

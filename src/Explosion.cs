@@ -26,7 +26,7 @@ public class Explosion : MonoBehaviour
         // have a Health.
         var boom = Physics2D.CircleCastAll(transform.position, radius, Vector2.zero, 0, layers);
         AudioPool.PlaySound(transform.position, noise, 1f, 1f);
-        ScreenShake.Shake();
+        ScreenShake.Shake(damage * 0.2f, transform.position);
 
         foreach (var obj in boom)
         {

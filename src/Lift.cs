@@ -82,8 +82,7 @@ public class Lift : MonoBehaviour
 
 	public void MoveInstantly(float destination)
 	{
-		// Moves the trolley only. relativePosition is left as it was, so the next Move starts from
-		// the old value.
+		relativePosition = Mathf.Clamp01(destination);
 		trolley.position = Vector3.Lerp(PositionFor(0), PositionFor(1), Mathf.Clamp01(destination));
 	}
 

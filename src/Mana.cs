@@ -35,7 +35,7 @@ public class Mana : MonoBehaviour, ResetManager.IOnReset
             return;
         // For example, 10 damage times 2 hits times a multiplier of 1.5 gives 30. Inside the half
         // window that becomes 15, and it is then scaled by manaPerDamageDealt and rounded.
-        var power = ad.Damage * hits;
+        float power = ad.Damage * hits;
 		power *= ad.Struck.ManaGainMultipler;
         if (Time.timeSinceLevelLoad < HalfManaUnill)
             power *= 0.5f;

@@ -40,8 +40,8 @@ public class MoveResolver : MonoBehaviour
                 }
             }
             //Check for small rocks
-            hit = Physics2D.BoxCast(transform.position, Vector2.one * radius, 0, Vector2.zero, 0, Solid);
-            if (hit)
+            var overlap = Physics2D.BoxCast(transform.position, Vector2.one * radius, 0, Vector2.zero, 0, Solid);
+            if (overlap)
             {
                 // Casting inward from both edges measures how deep solid intrudes on each side;
                 // the body is nudged toward the clearer side by a fifth of that depth, at least
@@ -64,8 +64,6 @@ public class MoveResolver : MonoBehaviour
         }
         transform.position += (Vector3)distance;
 
-        // The returned hit reflects the overlap check when the first cast hit, not the first cast
-        // itself.
         return (hit, zHit, complete);
     }
 }

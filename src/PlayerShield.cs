@@ -20,5 +20,6 @@ public class PlayerShield : MonoBehaviour
     }
 
     public void Apply() {
+        GetComponent<Health>().RefreshBonusHealth();
     }
 }

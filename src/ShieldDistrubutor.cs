@@ -19,7 +19,7 @@ public class ShieldDistrubutor : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (mobile.Flinching || !mobile.Grounded || basicAI.CurrentState != BasicAI.State.idle)
+        if (mobile.Flinching || !mobile.Grounded || basicAI.CurrentState != BasicAI.State.passive)
         {
             return;
         }

@@ -18,9 +18,6 @@ public class SpearUltimate : MonoBehaviour, ResetManager.IOnReset
     {
         StartCoroutine(Routine(count));
         FindObjectOfType<ResetManager>().Observers.Add(this);
-        // Runs after the coroutine started, whose first step set the lockout, so the move is
-        // unlocked straight away.
-        LightningSpearMove.ExternalLockout = false;
     }
 
     IEnumerator Routine(int count)

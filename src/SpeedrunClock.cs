@@ -10,14 +10,11 @@ public class SpeedrunClock : MonoBehaviour
     public bool IsRunning;
 
     /// <summary>
-    /// Counts FixedUpdate steps at 50 per second; 3125 ticks read as 1:02 with hundredths-field 25.
+    /// Counts FixedUpdate steps at 50 per second; 3125 ticks read as 1:02 with hundredths-field 50.
     /// </summary>
     int Seconds => ticks / 50;
     string FormatTime => string.Format("{0}:{1:00}", Seconds / 60, Seconds % 60);
-    /// <summary>
-    /// The last field is ticks % 50, a fiftieth of a second, not hundredths.
-    /// </summary>
-    string FormatFullTime => string.Format("{0}:{1:00}<size=3>.{2:00}</size>", Seconds / 60, Seconds % 60, ticks % 50);
+    string FormatFullTime => string.Format("{0}:{1:00}<size=3>.{2:00}</size>", Seconds / 60, Seconds % 60, ticks % 50 * 2);
 
     private void Start()
     {

@@ -15,12 +15,8 @@ public class UIFollowUI : MonoBehaviour
 	float offsetY => offset.y * factor;
 
 	RectTransform rectTransform;
-	/// <summary>
-	/// Min bounds do not scale the size by factor but max bounds do, so clamping differs on each
-	/// side.
-	/// </summary>
-	float minX => rectTransform.sizeDelta.x / 2 + ScaledMargin;
-	float minY => rectTransform.sizeDelta.y / 2 + ScaledMargin;
+	float minX => factor * rectTransform.sizeDelta.x / 2 + ScaledMargin;
+	float minY => factor * rectTransform.sizeDelta.y / 2 + ScaledMargin;
 	float maxX => Screen.width - factor * rectTransform.sizeDelta.x / 2 - ScaledMargin;
 	float maxY => Screen.height - factor * rectTransform.sizeDelta.y / 2 - ScaledMargin;
 
