@@ -6,7 +6,7 @@ public class LedgeGeneration : MonoBehaviour
     public Tilemap Terrain;
     public Tilemap SemiSolid;
     public Transform Prefab;
-	internal HashSet<TileBase> Exluded;
+	public LedgeExlusionList Exluded;
 	/// <summary>
 	/// Clears the old markers, then places one per valid cell. Only cells inside Terrain's bounds
 	/// are scanned.

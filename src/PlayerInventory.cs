@@ -151,12 +151,13 @@ public class PlayerInventory : MonoBehaviour
         switch (equipment.slot) {
             case Equipment.Slots.legs:
                 Legs = null;
+                SaveFile.current.Data.legs = "";
                 break;
             case Equipment.Slots.head:
                 Head = null;
+                SaveFile.current.Data.head = "";
                 break;
         }
-        // UnEquip leaves the saved slot name, so the item returns on next load.
         PaintSprite();
         
     }
