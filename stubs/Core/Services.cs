@@ -132,7 +132,8 @@ namespace UnityEngine
                         if (typeof(Object).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                         var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
                         var field = f;
-                        p.Get = o => field.GetValue(o);
+                        // Unity writes a null string as "".
+                        p.Get = o => field.GetValue(o) ?? (field.FieldType == typeof(string) ? "" : null);
                         p.Set = (o, v) => field.SetValue(o, v);
                         info.Properties.Add(p);
                     }
