@@ -244,7 +244,7 @@ public class Blob : MobileEnemy
     {
         // Ignores further hits once it is knocked out and flinching, so the removal timer is not
         // restarted.
-        if (KO && State == S_Flinching)
+        if (KO && State == S_Flinching && !GetComponent<Collider2D>().enabled)
             return;
         ApplyFlinch(data);
         StunFrames = data.StunFrames;

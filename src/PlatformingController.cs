@@ -207,7 +207,7 @@ public class PlatformingController : Mobile, IControllable {
                         base.FixedUpdate();
                         return;
                     }
-                    if (Mathf.Sign(movement) == position.Forward) {
+                    if (movement != 0 && Mathf.Sign(movement) == position.Forward) {
                         HangToLedge(position);
                         base.FixedUpdate();
                         return;

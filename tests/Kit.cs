@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -19,7 +20,24 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataPath);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
         Host.Reset();
+        RestoreGameStatics();
         UnityEngine.Random.InitState(1);
+    }
+
+    static List<(FieldInfo field, object value)> statics;
+
+    /// <summary>Puts the game's static fields (singletons, settings, events) back to their first values, as a new run of the game has them.</summary>
+    static void RestoreGameStatics()
+    {
+        if (statics == null)
+        {
+            statics = new List<(FieldInfo, object)>();
+            foreach (var t in typeof(Mobile).Assembly.GetTypes())
+                if (!t.ContainsGenericParameters)
+                    foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, f.GetValue(null)));
+        }
+        foreach (var (field, value) in statics) field.SetValue(null, value);
     }
 
     public void Dispose()

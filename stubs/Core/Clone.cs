@@ -102,6 +102,18 @@ namespace UnityEngine
             return plans[t] = list.ToArray();
         }
 
+        /// <summary>As Unity's serializer does for a new game component: null strings, containers and serializable classes get empty values.</summary>
+        internal static void FillSerialized(Component c)
+        {
+            if (c.GetType().Assembly == stubs) return;
+            foreach (var f in Plan(c.GetType()))
+            {
+                var t = f.FieldType;
+                if (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+                f.SetValue(c, t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true));
+            }
+        }
+
         /// <summary>Whether Unity would serialize a field of this type on a game class.</summary>
         static bool Serialized(Type t)
         {

@@ -189,6 +189,7 @@ namespace UnityEngine
             catch (System.Reflection.TargetInvocationException e) when (e.InnerException != null) { throw e.InnerException; }
             finally { Component.constructing = prev; }
             c.go = g;
+            Cloner.FillSerialized(c);
             c.seq = ++nextSeq;
             c.msg = Messages.For(t);
             g.comps.Add(c);
@@ -483,7 +484,8 @@ namespace UnityEngine
         internal static void LoadScene(int index)
         {
             if (index < 0 || index >= scenes.Count) throw new ArgumentException("No scene of build index " + index + " is registered with Host.RegisterScene.");
-            if (inStep) pendingScene = index; else LoadNow(index);
+            // As in Unity, the load completes at the end of the (next) frame, never during the call.
+            pendingScene = index;
         }
 
         static void LoadNow(int index)

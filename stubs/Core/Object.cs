@@ -30,6 +30,8 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
+        public override bool Equals(object other) => other is null ? destroyed : ReferenceEquals(this, other);
+        public override int GetHashCode() => base.GetHashCode();
 
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, default, default);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, default, default);

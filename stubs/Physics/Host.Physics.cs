@@ -20,14 +20,17 @@ namespace UnityEngine
 
             var now = new HashSet<TriggerPair>();
             for (int i = 0; i < live.Count; i++)
-                for (int j = i + 1; j < live.Count; j++)
+            {
+                var (a, sa, ba) = live[i];
+                if (!a.isTrigger) continue;
+                for (int j = 0; j < live.Count; j++)
                 {
-                    var (a, sa, ba) = live[i];
                     var (b, sb, bb) = live[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
+                    if (j == i || b.isTrigger && j < i) continue; // two triggers pair once
                     if (ReferenceEquals(a.gameObject, b.gameObject) || ba != null && ReferenceEquals(ba, bb)) continue;
                     if (Physics2D.Inside(sa.c - sb.c, sa.h + sb.h, sa.r + sb.r)) now.Add(new TriggerPair(a, b));
                 }
+            }
 
             var before = triggerPairs;
             triggerPairs = now;
