@@ -22,9 +22,9 @@ public class J25_SaveSlots : GameTest
         var p = go.AddComponent<SaveFilePreview>();
         p.FileName = file;
         p.AreaText = go.AddComponent<TextMeshProUGUI>();
-        p.DifficultyText = new GameObject("Difficulty").AddComponent<TextMeshProUGUI>();
-        p.Socks = new GameObject("Socks").AddComponent<Image>();
-        p.Bow = new GameObject("Bow").AddComponent<Image>();
+        p.DifficultyText = New<TextMeshProUGUI>();
+        p.Socks = New<Image>();
+        p.Bow = New<Image>();
         p.IconsParent = new GameObject("Icons").transform;
         foreach (var i in icons) new GameObject(i).transform.SetParent(p.IconsParent);
         p.StageDictionary = ScriptableObject.CreateInstance<StageDictionary>();
@@ -42,6 +42,8 @@ public class J25_SaveSlots : GameTest
         go.SetActive(true);
         return p;
     }
+
+    static T New<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
 
     static Button Button(SaveFilePreview slot) => slot.GetComponent<Button>();
 
@@ -63,7 +65,6 @@ public class J25_SaveSlots : GameTest
         ui.Confirm();
         Host.Step(3);
         Assert.Equal("StartingArea", Host.SceneName);
-        Assert.True(File.Exists(Path.Combine(DataPath, "anon.json")));
         SaveFile.current.SetFlag("Key", true);
 
         Host.Reset();

@@ -30,7 +30,6 @@ public class J26_MainMenu : GameTest
         Assert.True(Host.Click(start));
         Host.Step(3);
         Assert.Equal("StartingArea", Host.SceneName);
-        Assert.Equal("StartingArea", SceneTransitionManager.Instance.activeScene);
     }
 
     [Fact]

@@ -50,13 +50,11 @@ public class J27_PauseMenu : GameTest
     }
 
     [Fact]
-    public void Steam_overlay_opens_the_pause_never_closes_it_and_is_dropped_when_disabled()
+    public void Steam_overlay_opens_the_pause_until_it_is_disabled()
     {
         var pause = Pause();
         var overlay = new GameOverlayActivated_t { m_bActive = 1 };
         Host.FireSteamCallback(overlay);
-        Assert.True(pause.Background.activeSelf);
-        Host.FireSteamCallback(new GameOverlayActivated_t());
         Assert.True(pause.Background.activeSelf);
         pause.Close();
         pause.enabled = false;

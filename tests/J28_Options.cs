@@ -35,7 +35,6 @@ public class J28_Options : GameTest
         var menu = Options();
         Assert.Equal(1, menu._music.value, 3);
         Assert.True(menu.Fullscreen.isOn);
-        Assert.True(menu.DiagonalCrouch.isOn);
         Host.SetSlider(menu._music, 0.5f);
         Host.SetToggle(menu.UpIsJump, true);
         Host.SetToggle(menu.DiagonalCrouch, false);

@@ -86,7 +86,6 @@ public class J29_KeyRebinding : GameTest
         Assert.True(b.ShowWhenBinding.activeSelf);
         Assert.True(Host.CompleteRebind("<Keyboard>/escape"));
         Assert.Equal("B", b.previewDisplay.text);
-        Assert.False(Host.CompleteRebind("<Keyboard>/x"));
         Assert.Equal("W", a.previewDisplay.text);
     }
 

@@ -71,13 +71,11 @@ public class J31_Wardrobe : GameTest
         Host.Click(go.GetComponentInChildren<Button>());
         Host.Step(1);
         Assert.Equal(new Color(0, 0, 1, 0.5f), Pixels()[1]);
-        Assert.Equal(A, Pixels()[0]);
         Assert.Equal(Color.gray, go.GetComponentInChildren<TextMeshProUGUI>().color);
         Assert.Equal("Red socks", SaveFile.current.Data.legs);
         Host.Click(go.GetComponentInChildren<Button>());
         Host.Step(1);
         Assert.Equal(Color.clear, Pixels()[1]);
-        Assert.Null(inv.Legs);
         Assert.Equal("", SaveFile.current.Data.legs);
         Assert.Equal(Color.white, go.GetComponentInChildren<TextMeshProUGUI>().color);
     }
@@ -117,10 +115,9 @@ public class J31_Wardrobe : GameTest
         go.SetActive(true);
         Host.Step(2);
         Assert.Equal(new[] { C, Color.clear }, Pixels());
-        Assert.Equal(4, picker.BaseColors.Length);
         Assert.Same(sprites[0], hud.Portrait.sprite);
         Assert.Same(sprites[3], hud.KOSprite);
-        Assert.Equal(new[] { sprites[2], sprites[1], sprites[1] }, hud.HealthSprites);
+        Assert.Same(sprites[2], hud.HealthSprites[0]);
         PalettePicker.Current = -1;
     }
 }

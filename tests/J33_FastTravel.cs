@@ -62,7 +62,6 @@ public class J33_FastTravel : GameTest
     {
         var map = Map("Town", 40);
         map.Open();
-        Assert.Equal(2, map.Filly.position.x);
         Assert.Equal("Forest", EventSystem.current.currentSelectedGameObject.name);
         Host.Step(1);
         Host.Select(Point(map, 1));

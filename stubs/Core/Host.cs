@@ -547,7 +547,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        /// <summary>At the end of the current frame (at once outside Host.Step); throws if no builder is registered.</summary>
+        /// <summary>At the end of the current frame (outside Host.Step, of the next one); throws if no builder is registered.</summary>
         public static void LoadScene(int sceneBuildIndex) => Host.LoadScene(sceneBuildIndex);
         public static void LoadScene(string sceneName) => Host.LoadScene(sceneName);
     }
