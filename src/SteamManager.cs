@@ -1,9 +1,22 @@
+using Steamworks;
 using UnityEngine;
 
 /// <summary>
-/// Steamworks.NET's helper script. This build starts no Steam client, so Initialized stays false.
+/// Starts Steam the first time Initialized is read and keeps it for the whole run. Initialized is
+/// false when no Steam client runs.
 /// </summary>
 public class SteamManager : MonoBehaviour
 {
-    public static bool Initialized { get; private set; }
+    static SteamManager instance;
+    bool initialized;
+
+    public static bool Initialized => Instance.initialized;
+
+    static SteamManager Instance => instance ? instance : instance = new GameObject("SteamManager").AddComponent<SteamManager>();
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        initialized = SteamAPI.Init();
+    }
 }

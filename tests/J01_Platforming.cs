@@ -36,7 +36,7 @@ public class J01_Platforming : GameTest
     [Fact]
     public void J01_player_lands_walks_jumps_a_gap_and_climbs_a_ledge()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(10, 1));
+        Floor(10);
         Block("Wall", new Vector2(9.5f, 0), new Vector2(4, 3));
         Ledge(new Vector2(7, 1.5f));
         var pc = Player(new Vector2(0, 3), typeof(PlatformingAnimator));
@@ -105,7 +105,7 @@ public class J01_Platforming : GameTest
     [Fact]
     public void Stairs_are_only_taken_holding_up_and_semi_solids_are_jumped_through()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(30, 1));
+        Floor(30);
         Block("Shelf", new Vector2(-4, 1.1f), new Vector2(3, 0.2f), "SemiSolid");
         Hill("Stairs");
         var pc = Player(new Vector2(0, 0.5f));
@@ -134,7 +134,7 @@ public class J01_Platforming : GameTest
     [Fact]
     public void Slippery_slope_slides_the_player_down_and_a_jump_launches_off_it()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(30, 1));
+        Floor(30);
         Hill("Solid");
         Block("Ice", new Vector2(9, 1), new Vector2(4, 4), "PhysicsTriggers", true).AddComponent<PhysicsZone>().Slippery = true;
         var pc = Player(new Vector2(5, 2));
@@ -155,7 +155,7 @@ public class J01_Platforming : GameTest
     [Fact]
     public void Hang_only_ledge_holds_the_player_who_drops_with_down_or_leaps_away_with_jump()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(30, 1));
+        Floor(30);
         Block("Wall", new Vector2(10, 0), new Vector2(4, 3));
         Ledge(new Vector2(7.5f, 1.5f), true);
         var pc = Player(new Vector2(7.5f, 1.9f));
@@ -221,7 +221,7 @@ public class J01_Platforming : GameTest
     public void Stick_half_tilt_walks_slowly_and_down_diagonal_crouches_in_place()
     {
         NewInputSystem.DiagonalCrouch = true;
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(30, 1));
+        Floor(30);
         var pc = Player(new Vector2(0, 0.5f), typeof(PlatformingAnimator));
         var input = InputOf(pc);
         Host.Step(1);

@@ -29,13 +29,10 @@ public class J02_PlayerCombat : GameTest
     {
         Difficulty.DifficultyLevel = level;
         var fx = Inactive("FX");
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        fx.AddComponent<FloatingNumbers>().prefab = num;
+        fx.AddComponent<FloatingNumbers>().prefab = NumberPrefab();
         fx.AddComponent<HitEffectPool>().Small = Host.Prefab("Spark");
         new GameObject("Camera").AddComponent<ScreenShake>();
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
         pc = Player(new Vector2(0, 0.5f), typeof(AttackController), typeof(Mana));
         // Sprites face left, so the kick box sits on the player's left.
         var kick = Block("Kick", new Vector2(-1.5f, 0.5f), new Vector2(2, 1), "Hitbox", true);

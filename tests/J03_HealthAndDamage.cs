@@ -9,13 +9,9 @@ public class J03_HealthAndDamage : GameTest
     void Scene()
     {
         Difficulty.DifficultyLevel = Difficulty.Level.hard;
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        numbers = new GameObject("Numbers").AddComponent<FloatingNumbers>();
-        numbers.prefab = num;
+        numbers = AddFloatingNumbers();
         new GameObject("Camera").AddComponent<ScreenShake>();
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
     }
 
     string[] Shown => numbers.GetComponentsInChildren<TMPro.TextMeshPro>().Select(t => t.text).ToArray();

@@ -27,13 +27,10 @@ public class J04_Mana : GameTest
         foreach (var flag in flags) SaveFile.current.SetFlag(flag, true);
         new GameObject("Save").AddComponent<SaveManager>();
         var fx = Inactive("FX");
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        fx.AddComponent<FloatingNumbers>().prefab = num;
+        fx.AddComponent<FloatingNumbers>().prefab = NumberPrefab();
         resets = fx.AddComponent<ResetManager>();
         new GameObject("Camera").AddComponent<ScreenShake>();
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
         pc = Player(new Vector2(0, 0.5f), typeof(AttackController), typeof(Mana), typeof(SetPlayerMana));
         resets.Player = pc.transform;
         fx.SetActive(true);

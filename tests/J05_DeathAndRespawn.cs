@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,21 +10,13 @@ public class J05_DeathAndRespawn : GameTest
     PlatformingController Level(Difficulty.Level level = Difficulty.Level.easy)
     {
         Difficulty.DifficultyLevel = level;
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(60, 1));
-        var numbers = Inactive("Numbers");
-        var number = Host.Prefab("Number");
-        number.AddComponent<TextMeshPro>();
-        number.AddComponent<Animator>();
-        numbers.AddComponent<FloatingNumbers>().prefab = number;
-        numbers.SetActive(true);
+        Floor(60);
+        AddFloatingNumbers();
         new GameObject("Fader", typeof(OverlayFader));
         new GameObject("Camera", typeof(CameraFollow));
         var pc = Player(new Vector2(0, 0.5f));
         pc.GetComponent<Health>().MaxHP = 20;
-        var rm = Inactive("Reset");
-        manager = rm.AddComponent<ResetManager>();
-        manager.Player = pc.transform;
-        rm.SetActive(true);
+        manager = AddResetManager(pc);
         var observer = new GameObject("Observer").AddComponent<ResetEvents>();
         observer.OnReset.AddListener(() => resets++);
         Host.Step(2);

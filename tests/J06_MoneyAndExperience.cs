@@ -8,18 +8,11 @@ public class J06_MoneyAndExperience : GameTest
     {
         Difficulty.DifficultyLevel = Difficulty.Level.easy;
         MoneyCounter.Held = 0;
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(60, 1));
-        var numbers = Inactive("Numbers");
-        var number = Host.Prefab("Number");
-        number.AddComponent<TextMeshPro>();
-        number.AddComponent<Animator>();
-        numbers.AddComponent<FloatingNumbers>().prefab = number;
-        numbers.SetActive(true);
+        Floor(60);
+        AddFloatingNumbers();
         new GameObject("Listener", typeof(AudioListener));
         var pc = Player(new Vector2(0, 0.5f), typeof(AttackController), typeof(Mana));
-        var rm = Inactive("Reset");
-        rm.AddComponent<ResetManager>().Player = pc.transform;
-        rm.SetActive(true);
+        AddResetManager(pc);
         return pc;
     }
 

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -9,20 +8,12 @@ public class J07_Pickups : GameTest
     Health Level(Difficulty.Level level = Difficulty.Level.easy)
     {
         Difficulty.DifficultyLevel = level;
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(60, 1));
-        var numbers = Inactive("Numbers");
-        var number = Host.Prefab("Number");
-        number.AddComponent<TextMeshPro>();
-        number.AddComponent<Animator>();
-        numbers.AddComponent<FloatingNumbers>().prefab = number;
-        numbers.SetActive(true);
+        Floor(60);
+        AddFloatingNumbers();
         var hp = Player(new Vector2(0, 0.5f)).GetComponent<Health>();
         hp.MaxHP = 20;
         hp.bonusHealth = 4;
-        var rm = Inactive("Reset");
-        manager = rm.AddComponent<ResetManager>();
-        manager.Player = hp.transform;
-        rm.SetActive(true);
+        manager = AddResetManager(hp);
         Host.Step(2);
         return hp;
     }

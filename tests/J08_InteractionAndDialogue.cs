@@ -13,7 +13,7 @@ public class J08_InteractionAndDialogue : GameTest
 
     PlatformingController Level(float x = 1.2f)
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(60, 1));
+        Floor(60);
         var pc = Player(new Vector2(x, 0.5f), typeof(InteractController));
         pc.GetComponent<InteractController>().marker = new GameObject("Marker");
         var go = Inactive("Dialogue");
@@ -32,22 +32,6 @@ public class J08_InteractionAndDialogue : GameTest
         var npc = Block("Npc", new Vector2(x, 0.5f), Vector2.one, "Interactable", true);
         npc.AddComponent<Animator>();
         return npc.AddComponent<T>();
-    }
-
-    static SpeechBubbler Bubbler()
-    {
-        var canvas = new GameObject("Canvas", typeof(CanvasScaler));
-        new GameObject("Camera", typeof(Camera));
-        var go = Inactive("Bubbler");
-        go.transform.SetParent(canvas.transform);
-        var b = go.AddComponent<SpeechBubbler>();
-        b.TextBackground = new GameObject("Bubble");
-        b.Text = go.AddComponent<TextMeshProUGUI>();
-        var arrow = new GameObject("Arrow", typeof(RectTransform));
-        arrow.transform.SetParent(canvas.transform);
-        b.Arrow = arrow.AddComponent<UIFollowWorld>();
-        go.SetActive(true);
-        return b;
     }
 
     static void Next()
@@ -109,7 +93,7 @@ public class J08_InteractionAndDialogue : GameTest
     public void Bubbles_show_one_at_a_time_and_multi_dialogue_stops_or_loops_at_the_end()
     {
         var pc = Level();
-        var b = Bubbler();
+        var b = AddSpeechBubbler();
         var npc = Npc<InteractableMultiDialogue>(2);
         npc.Texts = new[] { "Hi.", "Bye." };
         int uses = 0, finals = 0;
@@ -142,7 +126,7 @@ public class J08_InteractionAndDialogue : GameTest
     public void Silver_repeats_her_last_line_and_looks_back_from_the_third()
     {
         var pc = Level(4);
-        var b = Bubbler();
+        var b = AddSpeechBubbler();
         var silver = Npc<SilverInterctableTalk>(2);
         silver.Text = new[] { "One.", "Two.", "Three." };
         var triggers = Get<System.Collections.Generic.HashSet<string>>(silver.GetComponent<Animator>(), "triggers");

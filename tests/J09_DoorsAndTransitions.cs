@@ -7,7 +7,7 @@ public class J09_DoorsAndTransitions : GameTest
 {
     static PlatformingController Room(float x)
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(80, 1));
+        Floor(80);
         new GameObject("Fader", typeof(OverlayFader));
         new GameObject("Camera", typeof(CameraFollow));
         new GameObject("Local", typeof(LocalTransition));
@@ -74,21 +74,8 @@ public class J09_DoorsAndTransitions : GameTest
     public void One_way_door_opens_from_its_side_unless_locked_and_closes_on_reset()
     {
         var pc = Room(0);
-        var rm = Inactive("Reset");
-        var manager = rm.AddComponent<ResetManager>();
-        manager.Player = pc.transform;
-        rm.SetActive(true);
-        var canvas = new GameObject("Canvas", typeof(CanvasScaler));
-        new GameObject("Cam", typeof(Camera));
-        var bubbler = Inactive("Bubbler");
-        bubbler.transform.SetParent(canvas.transform);
-        var b = bubbler.AddComponent<SpeechBubbler>();
-        b.TextBackground = new GameObject("Bubble");
-        b.Text = bubbler.AddComponent<TMPro.TextMeshProUGUI>();
-        var arrow = new GameObject("Arrow", typeof(RectTransform));
-        arrow.transform.SetParent(canvas.transform);
-        b.Arrow = arrow.AddComponent<UIFollowWorld>();
-        bubbler.SetActive(true);
+        var manager = AddResetManager(pc);
+        var b = AddSpeechBubbler();
         OneWayDoor Door(float x, bool locked)
         {
             var go = Inactive("Door", new Vector3(x, 1.1f));

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -115,15 +114,10 @@ public class J10_MovingPlatforms : GameTest
     [Fact]
     public void Minecart_struck_rolls_after_hit_lag_hurts_what_it_meets_and_resets()
     {
-        var numbers = Host.Prefab("Number");
-        numbers.AddComponent<TextMeshPro>();
-        numbers.AddComponent<Animator>();
-        new GameObject("Numbers").AddComponent<FloatingNumbers>().prefab = numbers;
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        AddFloatingNumbers();
+        Floor(40);
         var pc = Player(new Vector2(-8, 0.5f));
-        var rm = Inactive("Reset");
-        rm.AddComponent<ResetManager>().Player = pc.transform;
-        rm.SetActive(true);
+        AddResetManager(pc);
 
         var go = Inactive("Cart", new Vector3(0, 0.5f), "Enemy");
         go.AddComponent<BoxCollider2D>();

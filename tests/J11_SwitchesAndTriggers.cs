@@ -23,7 +23,7 @@ public class J11_SwitchesAndTriggers : GameTest
     [Fact]
     public void J11_hitting_a_switch_sends_the_lift_and_spares_the_switch()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(20, 1));
+        Floor(20);
         Player(new Vector2(0, 0.5f));
         var sw = MakeSwitch(out var hp);
         var go = Inactive("Lift", new Vector3(6, 0));
@@ -70,7 +70,7 @@ public class J11_SwitchesAndTriggers : GameTest
     [Fact]
     public void Plunger_is_pressed_by_a_fall_tripwire_by_a_walk_each_once_after_its_delay()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(30, 1));
+        Floor(30);
         var pc = Player(new Vector2(-3, 0.5f));
         var plunger = Trigger("Plunger", 0).AddComponent<Plunger>();
         plunger.delay = 1;
@@ -105,7 +105,7 @@ public class J11_SwitchesAndTriggers : GameTest
     [Fact]
     public void Secret_unveils_for_good_or_hides_again_when_left()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(30, 1));
+        Floor(30);
         var pc = Player(new Vector2(-5, 0.5f));
         Secret Make(float x, bool hide)
         {
@@ -140,7 +140,7 @@ public class J11_SwitchesAndTriggers : GameTest
     [Fact]
     public void PlayClip_once_only_sounds_on_the_first_entry()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(30, 1));
+        Floor(30);
         var pc = Player(new Vector2(-5, 0.5f));
         var clip = Trigger("Sound", 0).AddComponent<PlayClip>();
         clip.clip = AudioClip.Create("Bell", 44100, 1, 44100, false);

@@ -1,4 +1,3 @@
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -7,12 +6,9 @@ public class J12_Hazards : GameTest
     static PlatformingController Scene(Vector2 player, float floorY = -0.5f)
     {
         Difficulty.DifficultyLevel = Difficulty.Level.easy;
-        var numbers = Host.Prefab("Number");
-        numbers.AddComponent<TextMeshPro>();
-        numbers.AddComponent<Animator>();
-        new GameObject("Numbers").AddComponent<FloatingNumbers>().prefab = numbers;
+        AddFloatingNumbers();
         new GameObject("Shake").AddComponent<ScreenShake>();
-        Block("Floor", new Vector2(0, floorY), new Vector2(40, 1));
+        Floor(40, floorY);
         return Player(player);
     }
 
@@ -107,9 +103,7 @@ public class J12_Hazards : GameTest
     public void Rising_water_waits_then_rises_at_its_marker_speed_and_resets()
     {
         Scene(new Vector2(0, 20.5f), 19.5f);
-        var rm = Inactive("Reset");
-        rm.AddComponent<ResetManager>().Player = Object.FindObjectOfType<PlatformingController>().transform;
-        rm.SetActive(true);
+        AddResetManager(Object.FindObjectOfType<PlatformingController>());
         var marker = new GameObject("Marker").AddComponent<ChangeRisingWaterSpeed>();
         marker.transform.position = new Vector3(0, -1);
         marker.speed = 2;

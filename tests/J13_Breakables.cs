@@ -1,5 +1,4 @@
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -7,11 +6,8 @@ public class J13_Breakables : GameTest
 {
     static GameObject Body(string name, float x, int hp)
     {
-        var numbers = Host.Prefab("Number");
-        numbers.AddComponent<TextMeshPro>();
-        numbers.AddComponent<Animator>();
-        new GameObject("Numbers").AddComponent<FloatingNumbers>().prefab = numbers;
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        AddFloatingNumbers();
+        Floor(40);
         var go = Inactive(name, new Vector3(x, 0.5f), "Enemy");
         go.AddComponent<BoxCollider2D>();
         go.AddComponent<SpriteRenderer>();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -9,16 +8,11 @@ public class J14_EnemyFramework : GameTest
     static PlatformingController Scene(float playerX)
     {
         Difficulty.DifficultyLevel = Difficulty.Level.hard;
-        var numbers = Host.Prefab("Number");
-        numbers.AddComponent<TextMeshPro>();
-        numbers.AddComponent<Animator>();
-        new GameObject("Numbers").AddComponent<FloatingNumbers>().prefab = numbers;
+        AddFloatingNumbers();
         new GameObject("Pool").AddComponent<HitEffectPool>().Small = Host.Prefab("Pow");
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
         var pc = Player(new Vector2(playerX, 0.5f));
-        var rm = Inactive("Reset");
-        rm.AddComponent<ResetManager>().Player = pc.transform;
-        rm.SetActive(true);
+        AddResetManager(pc);
         return pc;
     }
 
@@ -46,13 +40,7 @@ public class J14_EnemyFramework : GameTest
 
     static GameObject Grunt(GameObject go, params MoveOption[] options)
     {
-        go.layer = LayerMask.NameToLayer("Enemy");
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Animator>();
-        var hp = go.AddComponent<Health>();
-        hp.MaxHP = 10;
+        EnemyBody(go, 10, true);
         go.AddComponent<MobileEnemy>();
         var hit = new GameObject("Hitbox");
         hit.transform.SetParent(go.transform);

@@ -6,20 +6,8 @@ public class J15_Blob : GameTest
     static Blob Make(Vector2 pos, float playerX, bool lurk = false)
     {
         Difficulty.DifficultyLevel = Difficulty.Level.medium;
-        new GameObject("Cam", typeof(Camera)).transform.position = new Vector3(0, 2, -10);
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        var fn = Inactive("Numbers");
-        fn.AddComponent<FloatingNumbers>().prefab = num;
-        fn.SetActive(true);
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
-        var go = Inactive("Blob", pos, "Enemy");
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Animator>();
-        go.AddComponent<Health>().MaxHP = 8;
+        FightScene(40);
+        var go = EnemyBody(Inactive("Blob", pos), 8, true);
         var bump = Block("Bump", pos, Vector2.one, "Hitbox", true);
         bump.transform.SetParent(go.transform);
         var ph = bump.AddComponent<PassiveHitbox>();

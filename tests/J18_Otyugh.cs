@@ -6,20 +6,8 @@ public class J18_Otyugh : GameTest
     static Otyugh Make(Vector2 player)
     {
         Difficulty.DifficultyLevel = Difficulty.Level.hard;
-        new GameObject("Cam", typeof(Camera)).transform.position = new Vector3(0, 2, -10);
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        var fn = Inactive("Numbers");
-        fn.AddComponent<FloatingNumbers>().prefab = num;
-        fn.SetActive(true);
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
-        var go = Inactive("Otyugh", new Vector3(0, 0.5f), "Enemy");
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Animator>();
-        go.AddComponent<Health>().MaxHP = 20;
+        FightScene(40);
+        var go = EnemyBody(Inactive("Otyugh", new Vector3(0, 0.5f)), 20, true);
         var o = go.AddComponent<Otyugh>();
         var hb = Block("Maw", new Vector2(-1, 0.5f), new Vector2(1.2f, 1), "Hitbox", true);
         hb.transform.SetParent(go.transform);

@@ -5,11 +5,7 @@ public class J19_Wolf : GameTest
 {
     static WolfAI Wolf(Vector2 pos, bool sleep = false, bool angry = false)
     {
-        var go = Inactive("Wolf", pos, "Enemy");
-        go.AddComponent<BoxCollider2D>().size = Vector2.one;
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Animator>();
-        go.AddComponent<Health>().MaxHP = 20;
+        var go = EnemyBody(Inactive("Wolf", pos), 20);
         go.AddComponent<MobileEnemy>();
         go.AddComponent<AttackPatternPlayer>();
         go.AddComponent<Sentry>();
@@ -27,14 +23,7 @@ public class J19_Wolf : GameTest
     static void Scene()
     {
         Difficulty.DifficultyLevel = Difficulty.Level.medium;
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        var fn = Inactive("Numbers");
-        fn.AddComponent<FloatingNumbers>().prefab = num;
-        fn.SetActive(true);
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(60, 1));
-        new GameObject("Cam", typeof(Camera)).transform.position = new Vector3(0, 2, -10);
+        FightScene(60);
     }
 
     [Fact]

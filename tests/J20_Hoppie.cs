@@ -6,24 +6,13 @@ public class J20_Hoppie : GameTest
     static void Scene()
     {
         Difficulty.DifficultyLevel = Difficulty.Level.medium;
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        var fn = Inactive("Numbers");
-        fn.AddComponent<FloatingNumbers>().prefab = num;
-        fn.SetActive(true);
+        FightScene(80);
         new GameObject("Hits", typeof(HitEffectPool)).GetComponent<HitEffectPool>().Small = Host.Prefab("Spark");
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(80, 1));
-        new GameObject("Cam", typeof(Camera)).transform.position = new Vector3(0, 2, -10);
     }
 
     static GameObject Enemy(string name, Vector2 pos)
     {
-        var go = Inactive(name, pos, "Enemy");
-        go.AddComponent<BoxCollider2D>().size = Vector2.one;
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Animator>();
-        go.AddComponent<Health>().MaxHP = 40;
+        var go = EnemyBody(Inactive(name, pos), 40);
         go.AddComponent<MobileEnemy>();
         go.AddComponent<AttackPatternPlayer>();
         return go;

@@ -6,28 +6,10 @@ public class J21_Flyers : GameTest
     static PlatformingController Scene()
     {
         Difficulty.DifficultyLevel = Difficulty.Level.medium;
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        var fn = Inactive("Numbers");
-        fn.AddComponent<FloatingNumbers>().prefab = num;
-        fn.SetActive(true);
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(80, 1));
-        new GameObject("Cam", typeof(Camera)).transform.position = new Vector3(0, 2, -10);
+        FightScene(80);
         var pc = Player(new Vector2(-3, 0.5f));
-        var rm = Inactive("Reset");
-        rm.AddComponent<ResetManager>().Player = pc.transform;
-        rm.SetActive(true);
+        AddResetManager(pc);
         return pc;
-    }
-
-    static GameObject Body(GameObject go)
-    {
-        go.AddComponent<BoxCollider2D>().size = Vector2.one;
-        go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Animator>();
-        go.AddComponent<Health>().MaxHP = 8;
-        return go;
     }
 
     static void Kill(Component c) => c.GetComponent<Health>().Strike(new AttackData { Damage = 99 });
@@ -36,11 +18,10 @@ public class J21_Flyers : GameTest
     public void J21_bee_from_hive_flies_to_the_player_and_the_hive_revives_on_reset()
     {
         var pc = Scene();
-        var bee = Body(Host.Prefab("Bee"));
-        bee.layer = LayerMask.NameToLayer("Enemy");
+        var bee = EnemyBody(Host.Prefab("Bee"), 8);
         bee.AddComponent<FlyingEnemy>();
         bee.AddComponent<AirFollow>().MaxDistance = 2;
-        var hive = Body(Inactive("Hive", new Vector2(4, 3), "Enemy"));
+        var hive = EnemyBody(Inactive("Hive", new Vector2(4, 3)), 8);
         hive.AddComponent<Beehive>().BeeFab = bee.GetComponent<AirFollow>();
         hive.SetActive(true);
         Host.Run(4);
@@ -66,7 +47,7 @@ public class J21_Flyers : GameTest
     public void Flyer_with_a_minimum_distance_keeps_to_its_own_side_of_the_player()
     {
         var pc = Scene();
-        var go = Body(Inactive("Flyer", new Vector2(-2, 2), "Enemy"));
+        var go = EnemyBody(Inactive("Flyer", new Vector2(-2, 2)), 8);
         go.AddComponent<FlyingEnemy>();
         var follow = go.AddComponent<AirFollow>();
         follow.MinDistance = 2;
@@ -82,7 +63,7 @@ public class J21_Flyers : GameTest
     public void Medusa_head_waves_toward_the_player_pauses_its_hitbox_when_struck_and_dies_after_half_a_second()
     {
         var pc = Scene();
-        var go = Body(Inactive("Medusa", new Vector2(3, 2), "Enemy"));
+        var go = EnemyBody(Inactive("Medusa", new Vector2(3, 2)), 8);
         go.AddComponent<Rigidbody2D>();
         var bite = Block("Bite", new Vector2(3, 2), Vector2.one, "Hitbox", true);
         bite.transform.SetParent(go.transform);

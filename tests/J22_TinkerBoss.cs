@@ -11,29 +11,16 @@ public class J22_TinkerBoss : GameTest
     void Scene(Vector2 player)
     {
         Difficulty.DifficultyLevel = Difficulty.Level.medium;
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        var fn = Inactive("Numbers");
-        fn.AddComponent<FloatingNumbers>().prefab = num;
-        fn.SetActive(true);
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(80, 1));
-        new GameObject("Cam", typeof(Camera)).transform.position = new Vector3(0, 2, -10);
+        FightScene(80);
         pc = Player(player);
-        var rm = Inactive("Reset");
-        rm.AddComponent<ResetManager>().Player = pc.transform;
-        rm.SetActive(true);
+        AddResetManager(pc);
 
         var spear = Host.Prefab("Spear");
         spear.AddComponent<Animator>();
         spear.AddComponent<Projectile>();
         spear.AddComponent<PassiveHitbox>();
-        boss = Inactive("Tinker", Vector2.up * 0.5f, "Enemy");
-        boss.AddComponent<BoxCollider2D>();
-        boss.AddComponent<SpriteRenderer>();
-        boss.AddComponent<Animator>();
-        hp = boss.AddComponent<Health>();
-        hp.MaxHP = 40;
+        boss = EnemyBody(Inactive("Tinker", Vector2.up * 0.5f), 40);
+        hp = boss.GetComponent<Health>();
         var mob = boss.AddComponent<MobileEnemy>();
         boss.AddComponent<AttackPatternPlayer>().Hitbox = boss.GetComponent<Collider2D>();
         var ai = boss.AddComponent<BasicAI>();

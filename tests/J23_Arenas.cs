@@ -11,18 +11,11 @@ public class J23_Arenas : GameTest
     void Scene(Difficulty.Level level = Difficulty.Level.medium)
     {
         Difficulty.DifficultyLevel = level;
-        var num = Host.Prefab("Number");
-        num.AddComponent<TMPro.TextMeshPro>();
-        num.AddComponent<Animator>();
-        var fn = Inactive("Numbers");
-        fn.AddComponent<FloatingNumbers>().prefab = num;
-        fn.SetActive(true);
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(80, 1));
+        AddFloatingNumbers();
+        Floor(80);
         cam = new GameObject("Cam", typeof(Camera), typeof(CameraFollow)).GetComponent<Camera>();
         pc = Player(new Vector2(-8, 0.5f));
-        var rm = Inactive("Reset");
-        rm.AddComponent<ResetManager>().Player = pc.transform;
-        rm.SetActive(true);
+        AddResetManager(pc);
     }
 
     ForcedCombatArea Arena(int enemies)

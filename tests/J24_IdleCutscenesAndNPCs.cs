@@ -8,9 +8,9 @@ public class J24_IdleCutscenesAndNPCs : GameTest
     [Fact]
     public void J24_idle_scene_plays_on_the_spawned_enemy_until_it_wakes_and_the_npc_turns_to_the_player()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
         var pc = Player(new Vector2(-8.5f, 0.5f));
-        new GameObject("Reset", typeof(ResetManager)).GetComponent<ResetManager>().Player = pc.transform;
+        AddResetManager(pc);
         var npc = new GameObject("Npc", typeof(Animator), typeof(NPCAnimator));
         npc.transform.position = new Vector3(-6, 0.5f);
         var enemy = Host.Prefab("Enemy");
@@ -51,7 +51,7 @@ public class J24_IdleCutscenesAndNPCs : GameTest
     [Fact]
     public void Guide_takes_over_the_player_walks_and_jumps_them_after_it_and_hands_control_back()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
         var pc = Player(new Vector2(-3, 0.5f));
         Host.Step(2);
         var guide = new GameObject("Guide", typeof(FollowMe));

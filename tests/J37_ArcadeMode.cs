@@ -35,11 +35,7 @@ public class J37_ArcadeMode : GameTest
         MoneyCounter.Held = 2;
         // Counters of earlier tests were torn down without OnDisable.
         Set(typeof(EnemySpawner), "OnKillAny", null);
-        var numbers = Inactive("Numbers").AddComponent<FloatingNumbers>();
-        numbers.prefab = Host.Prefab("Number");
-        numbers.prefab.AddComponent<TextMeshPro>();
-        numbers.prefab.AddComponent<Animator>();
-        numbers.gameObject.SetActive(true);
+        AddFloatingNumbers();
         new GameObject("Reset").AddComponent<ResetManager>();
         var slime = Host.Prefab("Slime");
         slime.AddComponent<SpriteRenderer>();

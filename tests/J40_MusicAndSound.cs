@@ -46,7 +46,7 @@ public class J40_MusicAndSound : GameTest
     public void Intro_loops_until_triggered_nearby_sound_ducks_music_and_null_theme_stops_it()
     {
         var music = Music(out _);
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
         var pc = Player(new Vector2(20, 0.5f));
         var drip = Inactive("Drip", new Vector3(0, 0.5f));
         drip.AddComponent<AudioSource>().clip = Clip("Drip");
@@ -72,7 +72,7 @@ public class J40_MusicAndSound : GameTest
     [Fact]
     public void Footsteps_take_the_zone_sound_and_the_pool_caps_one_shots()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(40, 1));
+        Floor(40);
         var grass = Block("Grass", new Vector2(-5, 0.5f), new Vector2(4, 1), "Audio", true).AddComponent<AudioZone>();
         grass.StepSound = Clip("Grass");
         grass.Volume = 0.8f;

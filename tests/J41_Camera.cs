@@ -21,7 +21,7 @@ public class J41_Camera : GameTest
     [Fact]
     public void J41_camera_follows_the_player_within_the_stage_bounds()
     {
-        Block("Floor", new Vector2(0, -0.5f), new Vector2(60, 1));
+        Floor(60);
         Volume(new Vector2(0, 5), new Vector2(12, 12));
         var pc = Player(new Vector2(0, 0.5f));
         var cam = Rig(out var root);

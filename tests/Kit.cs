@@ -109,6 +109,86 @@ public abstract class GameTest : IDisposable
         return go;
     }
 
+    /// <summary>A solid floor of a width whose top is at y + 0.5, centred on x = 0.</summary>
+    protected static GameObject Floor(float width, float y = -0.5f) => Block("Floor", new Vector2(0, y), new Vector2(width, 1));
+
+    /// <summary>The "Number" prefab (text and animator) that FloatingNumbers shows hits and heals with.</summary>
+    protected static GameObject NumberPrefab()
+    {
+        var number = Host.Prefab("Number");
+        number.AddComponent<TMPro.TextMeshPro>();
+        number.AddComponent<Animator>();
+        return number;
+    }
+
+    /// <summary>The floating numbers that Health reports every hit and heal to.</summary>
+    protected static FloatingNumbers AddFloatingNumbers()
+    {
+        var go = Inactive("Numbers");
+        var numbers = go.AddComponent<FloatingNumbers>();
+        numbers.prefab = NumberPrefab();
+        go.SetActive(true);
+        return numbers;
+    }
+
+    /// <summary>A camera at (0, 2, -10).</summary>
+    protected static Camera AddCamera()
+    {
+        var camera = new GameObject("Camera", typeof(Camera)).GetComponent<Camera>();
+        camera.transform.position = new Vector3(0, 2, -10);
+        return camera;
+    }
+
+    /// <summary>The floating numbers, a floor of a width and a camera: what a fight with an enemy needs.</summary>
+    protected static void FightScene(float floorWidth)
+    {
+        AddFloatingNumbers();
+        Floor(floorWidth);
+        AddCamera();
+    }
+
+    /// <summary>The reset manager that respawns the player and resets the stage's objects.</summary>
+    protected static ResetManager AddResetManager(Component player)
+    {
+        var go = Inactive("Reset");
+        var manager = go.AddComponent<ResetManager>();
+        manager.Player = player.transform;
+        go.SetActive(true);
+        return manager;
+    }
+
+    /// <summary>
+    /// Puts an enemy's body on an object (left inactive) on the "Enemy" layer: a unit box collider
+    /// (after a Rigidbody2D when asked), sprite, animator and Health with its hit points.
+    /// </summary>
+    protected static GameObject EnemyBody(GameObject go, int maxHP, bool rigidbody = false)
+    {
+        go.layer = LayerMask.NameToLayer("Enemy");
+        if (rigidbody) go.AddComponent<Rigidbody2D>();
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Animator>();
+        go.AddComponent<Health>().MaxHP = maxHP;
+        return go;
+    }
+
+    /// <summary>A speech bubbler on a canvas, with the camera it places its arrow by.</summary>
+    protected static SpeechBubbler AddSpeechBubbler()
+    {
+        var canvas = new GameObject("Canvas", typeof(UnityEngine.UI.CanvasScaler));
+        new GameObject("Camera", typeof(Camera));
+        var go = Inactive("Bubbler");
+        go.transform.SetParent(canvas.transform);
+        var bubbler = go.AddComponent<SpeechBubbler>();
+        bubbler.TextBackground = new GameObject("Bubble");
+        bubbler.Text = go.AddComponent<TMPro.TextMeshProUGUI>();
+        var arrow = new GameObject("Arrow", typeof(RectTransform));
+        arrow.transform.SetParent(canvas.transform);
+        bubbler.Arrow = arrow.AddComponent<UIFollowWorld>();
+        go.SetActive(true);
+        return bubbler;
+    }
+
     /// <summary>
     /// The player as the game builds it: a unit box on the "Player" layer with its Health,
     /// PlatformingController and the Input System behind NewInputSystem. More components are

@@ -4,6 +4,12 @@ using System.Linq;
 
 namespace Steamworks
 {
+    public static class SteamAPI
+    {
+        /// <summary>No Steam client runs here, so it never starts.</summary>
+        public static bool Init() => false;
+    }
+
     public static class SteamUserStats
     {
         public static bool SetAchievement(string pchName) => false;
