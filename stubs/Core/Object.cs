@@ -33,9 +33,6 @@ namespace UnityEngine
         public override bool Equals(object other) => other is null ? destroyed : ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, default, default);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false, default, default);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, default, default);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -183,7 +180,6 @@ namespace UnityEngine
         public Transform transform => go.tr;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
@@ -228,9 +224,7 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; private set; }
-        public override string ToString() => text;
     }
 }

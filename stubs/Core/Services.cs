@@ -40,13 +40,12 @@ namespace UnityEngine
         }
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
+    public enum FullScreenMode { FullScreenWindow = 1, Windowed = 3 }
 
     public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
-        public override string ToString() => width + " x " + height;
     }
 
     /// <summary>A 1920x1080 display; SetResolution changes width, height and fullScreenMode.</summary>
@@ -100,14 +99,9 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, "i") is string s ? int.Parse(s) : defaultValue;
         public static void SetInt(string key, int value) => Prefs[key] = new[] { "i", value.ToString() };
-        public static float GetFloat(string key, float defaultValue = 0)
-            => Get(key, "f") is string s ? float.Parse(s, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        public static void SetFloat(string key, float value) => Prefs[key] = new[] { "f", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture) };
         public static string GetString(string key, string defaultValue = "") => Get(key, "s") ?? defaultValue;
         public static void SetString(string key, string value) => Prefs[key] = new[] { "s", value };
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => Prefs.Remove(key);
-        public static void DeleteAll() => Prefs.Clear();
         public static void Save() { if (cache != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(cache)); }
     }
 
@@ -145,16 +139,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : options);
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, options);
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            var read = FromJson(json, objectToOverwrite.GetType());
-            if (read == null) return;
-            using var doc = JsonDocument.Parse(json);
-            var info = options.GetTypeInfo(objectToOverwrite.GetType());
-            foreach (var p in info.Properties)
-                if (doc.RootElement.TryGetProperty(p.Name, out _)) p.Set(objectToOverwrite, p.Get(read));
-        }
     }
 
     public static class Random
@@ -187,7 +171,6 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
         public float aspect => (float)Screen.width / Screen.height;
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal readonly List<Transform> kids = new List<Transform>();
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
 
         public Vector3 position
@@ -43,7 +42,6 @@ namespace UnityEngine
         }
 
         public Vector3 right { get => rotation * new Vector3(1, 0, 0); set => rotation = Quaternion.FromToRotation(new Vector3(1, 0, 0), value); }
-        public Vector3 up { get => rotation * new Vector3(0, 1, 0); set => rotation = Quaternion.FromToRotation(new Vector3(0, 1, 0), value); }
 
         /// <summary>Setting it keeps the world position, rotation and scale (as SetParent(p, true)).</summary>
         public Transform parent { get => par; set => SetParent(value, true); }

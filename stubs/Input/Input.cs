@@ -5,8 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None, Backspace, Tab, Return, Escape, Space,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        None, Space, A, B, E, H, L, M, N, O, P, R, T, V, X,
         UpArrow, DownArrow, RightArrow, LeftArrow
     }
 

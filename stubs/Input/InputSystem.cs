@@ -1,12 +1,11 @@
 // Stand-in for Unity's Input System package (UnityEngine.InputSystem), written for this project's scripts; not Unity's code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
 {
-    public enum InputDeviceChange { Added, Removed, Disconnected, Reconnected }
+    public enum InputDeviceChange { Added, Disconnected, Reconnected }
 
     public class InputDevice
     {
@@ -84,7 +83,6 @@ namespace UnityEngine.InputSystem
 
             public InputAction action { get; }
             public bool started => phase == InputActionPhase.Started;
-            public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
             public TValue ReadValue<TValue>() where TValue : struct => value is TValue v ? v : default;
         }
@@ -101,8 +99,6 @@ namespace UnityEngine.InputSystem
         public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(bindingList.ToArray());
 
         public event Action<CallbackContext> started, performed, canceled;
-
-        public TValue ReadValue<TValue>() where TValue : struct => value is TValue v ? v : default;
 
         public void Enable() => enabled = true;
 
@@ -148,7 +144,7 @@ namespace UnityEngine.InputSystem
         }
     }
 
-    public class InputActionAsset : ScriptableObject, IEnumerable<InputAction>
+    public class InputActionAsset : ScriptableObject
     {
         internal readonly List<InputAction> actions = new List<InputAction>();
         // Listeners on every action of the asset, as PlayerInput uses them.
@@ -175,7 +171,6 @@ namespace UnityEngine.InputSystem
         }
 
         public IEnumerator<InputAction> GetEnumerator() => actions.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     public class InputActionReference : ScriptableObject
@@ -247,7 +242,7 @@ namespace UnityEngine.InputSystem
 
 namespace UnityEngine.InputSystem.Utilities
 {
-    public struct ReadOnlyArray<TValue> : IReadOnlyList<TValue>
+    public struct ReadOnlyArray<TValue>
     {
         readonly TValue[] array;
 
@@ -255,9 +250,6 @@ namespace UnityEngine.InputSystem.Utilities
 
         public int Count => array?.Length ?? 0;
         public TValue this[int index] => (array ?? Array.Empty<TValue>())[index];
-
-        public IEnumerator<TValue> GetEnumerator() => ((IEnumerable<TValue>)(array ?? Array.Empty<TValue>())).GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
 

@@ -26,7 +26,7 @@ namespace UnityEngine.InputSystem
         }
 
         /// <summary>Waits after Start until the host presses a control (Host.CompleteRebind).</summary>
-        public sealed class RebindingOperation : IDisposable
+        public sealed class RebindingOperation
         {
             internal static readonly List<RebindingOperation> pending = new List<RebindingOperation>();
 

@@ -62,8 +62,6 @@ namespace UnityEngine.Animations
         {
             return new AnimationPlayableOutput { output = PlayableOutput.Create(graph, name, target) };
         }
-
-        public static implicit operator PlayableOutput(AnimationPlayableOutput output) => output.output;
     }
 
     public struct AnimationClipPlayable

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
     /// <summary>A texture with real pixel storage, row by row from the bottom left, as GetPixels gives them.</summary>
     public class Texture2D : Object

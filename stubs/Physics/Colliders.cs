@@ -68,7 +68,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Kinematic }
 
     // Not simulated: it only groups colliders (a cast skips its own body's colliders, RaycastHit2D.transform is the body's).
     public class Rigidbody2D : Component
@@ -79,17 +79,16 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         Collider2D m_Collider;
-        Vector2 m_Point, m_Normal;
+        Vector2 m_Point;
         float m_Distance, m_Fraction;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance, float fraction)
+        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance, float fraction)
         {
-            m_Collider = collider; m_Point = point; m_Normal = normal; m_Distance = distance; m_Fraction = fraction;
+            m_Collider = collider; m_Point = point; m_Distance = distance; m_Fraction = fraction;
         }
 
         public Collider2D collider => m_Collider;
         public Vector2 point => m_Point;
-        public Vector2 normal => m_Normal;
         public float distance => m_Distance;
         public float fraction => m_Fraction;
 

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     // Queries run on real geometry: the cast shape is swept along the direction against every enabled collider
     // (axis-aligned boxes and circles) on an active object whose layer is in the mask. Triggers are hit too (Unity's
-    // default). A collider the shape already overlaps is hit at distance 0 with the normal opposite the direction.
+    // default). A collider the shape already overlaps is hit at distance 0.
     // Surfaces that are only touched (within Skin) count only when the cast moves into them, so a box resting on a
     // floor hits it at 0 when cast downward but not when cast sideways or upward.
     public static class Physics2D
@@ -50,30 +50,29 @@ namespace UnityEngine
             {
                 if (!col.isActiveAndEnabled || (mask & (1 << col.gameObject.layer)) == 0 || !col.GetShape(out var b)) continue;
                 if ((object)self != null && (ReferenceEquals(col, self) || body != null && col.body == body)) continue;
-                if (!Hit(a, d, distance, b, out float t, out Vector2 n, out Vector2 p)) continue;
+                if (!Hit(a, d, distance, b, out float t, out Vector2 p)) continue;
                 float fraction = distance > 0 && !float.IsInfinity(distance) ? t / distance : 0;
-                hits.Add(new RaycastHit2D(col, p, n, t, fraction));
+                hits.Add(new RaycastHit2D(col, p, t, fraction));
             }
             return hits.OrderBy(h => h.distance).ToList();
         }
 
         // Sweep of a against b: a ray from a's centre against the Minkowski sum (centre b.c, half a.h + b.h, radius
-        // a.r + b.r). The decision uses that shape shrunk by Skin; distance and normal come from the entry into the true shape.
-        static bool Hit(Shape a, Vector2 d, float maxDistance, Shape b, out float t, out Vector2 n, out Vector2 point)
+        // a.r + b.r). The decision uses that shape shrunk by Skin; distance and contact point come from the entry into the true shape.
+        static bool Hit(Shape a, Vector2 d, float maxDistance, Shape b, out float t, out Vector2 point)
         {
             Vector2 p = a.c - b.c, h = a.h + b.h;
             float r = a.r + b.r;
             Vector2 hs = h;
             float rs = r - Skin;
             if (rs < 0) { hs = new Vector2(Math.Max(h.x + rs, 0), Math.Max(h.y + rs, 0)); rs = 0; }
-            t = 0; point = default; n = default;
+            t = 0; point = default;
             if (Inside(p, hs, rs))
             {
-                n = -d;
                 point = OverlapPoint(a, b);
                 return true;
             }
-            if ((d.x == 0 && d.y == 0) || !Enter(p, d, hs, rs, out _, out n)) return false;
+            if ((d.x == 0 && d.y == 0) || !Enter(p, d, hs, rs, out _, out Vector2 n)) return false;
             if (Enter(p, d, h, r, out float tt, out Vector2 nt)) { t = tt; n = nt; }
             if (t > maxDistance) return false;
             point = ContactPoint(a, b, a.c + d * t, n);
