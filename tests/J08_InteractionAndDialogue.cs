@@ -149,8 +149,14 @@ public class J08_InteractionAndDialogue : GameTest
     public void Cutscene_binds_its_text_track_shows_the_box_and_plays_once()
     {
         Level(0);
-        var timeline = new TimelineAsset { fixedDuration = 1 };
+        var timeline = new TimelineAsset { fixedDuration = 2 };
         var track = timeline.CreateTrack<DialogueTrack>("Lines");
+        foreach (var line in new[] { "One.", "Two." })
+        {
+            var clip = track.CreateClip<DialogueClip>();
+            clip.duration = 1;
+            ((DialogueClip)clip.asset).text = line;
+        }
         var go = Block("Cutscene", new Vector2(3, 1), new Vector2(1, 2), "PhysicsTriggers", true);
         var director = go.AddComponent<PlayableDirector>();
         director.playableAsset = timeline;
@@ -159,6 +165,9 @@ public class J08_InteractionAndDialogue : GameTest
         Hold(pc, Vector2.right, 60);
         Assert.True(ui.TextBox.activeSelf);
         Assert.Same(ui.Text, Get<System.Collections.Generic.Dictionary<Object, Object>>(director, "bindings")[track]);
+        Assert.Equal("One.", ui.Text.text);
+        Host.Run(1);
+        Assert.Equal("Two.", ui.Text.text);
         Host.Run(1);
         Assert.False(ui.TextBox.activeSelf);
         Hold(pc, Vector2.left, 60);

@@ -1,19 +1,25 @@
 // Stand-in for Unity's UnityEngine.Playables and UnityEngine.Timeline, written for this project's scripts; not Unity's code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Playables
 {
+    using UnityEngine.Timeline;
+
     public enum DirectorUpdateMode { GameTime }
 
     /// <summary>
     /// Plays its asset: while playing, time advances by Time.deltaTime in Update and playback stops
-    /// at duration (time stays there). Stop rewinds to 0. Tests read playing and bindings.
+    /// at duration (time stays there). Each frame it plays, the clips of a timeline's tracks active at
+    /// the new time get ProcessFrame with their track's binding. Stop rewinds to 0. Tests read playing and bindings.
     /// </summary>
     public class PlayableDirector : Behaviour
     {
         internal bool playing;
         internal readonly Dictionary<Object, Object> bindings = new Dictionary<Object, Object>();
+        readonly PlayableGraph graph = PlayableGraph.Create();
+        readonly Dictionary<TimelineClip, Playable> playables = new Dictionary<TimelineClip, Playable>();
 
         public PlayableAsset playableAsset { get; set; }
         public double time { get; set; }
@@ -50,12 +56,49 @@ namespace UnityEngine.Playables
                 time = duration;
                 playing = false;
             }
+            if (!(playableAsset is TimelineAsset timeline))
+                return;
+            foreach (var output in timeline.outputs)
+            {
+                var track = (TrackAsset)output.sourceObject;
+                bindings.TryGetValue(track, out var binding);
+                foreach (var clip in track.clips.Where(c => time >= c.start && time < c.start + c.duration))
+                {
+                    if (!playables.TryGetValue(clip, out var playable))
+                        playables[clip] = playable = ((PlayableAsset)clip.asset).CreatePlayable(graph, gameObject);
+                    playable.behaviour?.ProcessFrame(playable, new FrameData(), binding);
+                }
+            }
         }
     }
 
+    /// <summary>An asset that makes a playable; one that plays nothing by itself makes an empty one.</summary>
     public abstract class PlayableAsset : ScriptableObject
     {
         public virtual double duration => 0;
+
+        public virtual Playable CreatePlayable(PlayableGraph graph, GameObject owner) => new Playable();
+    }
+
+    /// <summary>Frame timing handed to ProcessFrame; nothing reads it here.</summary>
+    public struct FrameData { }
+
+    /// <summary>Script run by a ScriptPlayable.</summary>
+    public abstract class PlayableBehaviour
+    {
+        public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
+    }
+
+    /// <summary>A playable running a new T.</summary>
+    public struct ScriptPlayable<T> where T : PlayableBehaviour, new()
+    {
+        T behaviour;
+
+        public static ScriptPlayable<T> Create(PlayableGraph graph) => new ScriptPlayable<T> { behaviour = new T() };
+
+        public T GetBehaviour() => behaviour;
+
+        public static implicit operator Playable(ScriptPlayable<T> playable) => new Playable { behaviour = playable.behaviour };
     }
 
     /// <summary>One output of a timeline: its track's name and the track.</summary>
@@ -65,10 +108,11 @@ namespace UnityEngine.Playables
         public Object sourceObject { get; internal set; }
     }
 
-    /// <summary>A node of a graph; the stand-in holds the clip it plays.</summary>
+    /// <summary>A node of a graph; the stand-in holds the clip or the behaviour it plays.</summary>
     public struct Playable
     {
         internal AnimationClip clip;
+        internal PlayableBehaviour behaviour;
     }
 
     /// <summary>A graph of outputs fed by playables. Playing it gives each Animator output its clip (Animator.graphClip).</summary>
@@ -155,8 +199,38 @@ namespace UnityEngine.Timeline
         public TrackBindingTypeAttribute(Type type) => this.type = type;
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public class TrackClipTypeAttribute : Attribute
+    {
+        public readonly Type type;
+
+        public TrackClipTypeAttribute(Type type) => this.type = type;
+    }
+
+    /// <summary>A clip on a track: its asset plays from start for duration seconds.</summary>
+    public class TimelineClip
+    {
+        public double start { get; set; }
+        public double duration { get; set; }
+        public Object asset { get; set; }
+    }
+
     public abstract class TrackAsset : PlayableAsset
     {
+        internal readonly List<TimelineClip> clips = new List<TimelineClip>();
+
+        /// <summary>Adds a clip of a type the track's TrackClipType names, after its last clip, lasting the asset's duration.</summary>
+        public TimelineClip CreateClip<T>() where T : PlayableAsset
+        {
+            var allowed = GetType().GetCustomAttributes(typeof(TrackClipTypeAttribute), true);
+            if (!allowed.Any(a => ((TrackClipTypeAttribute)a).type.IsAssignableFrom(typeof(T))))
+                throw new InvalidOperationException($"Clips of type {typeof(T)} are not allowed on {GetType()}");
+            var asset = ScriptableObject.CreateInstance<T>();
+            var start = clips.Select(c => c.start + c.duration).DefaultIfEmpty().Max();
+            var clip = new TimelineClip { start = start, duration = asset.duration, asset = asset };
+            clips.Add(clip);
+            return clip;
+        }
     }
 
     /// <summary>Tracks in order; a host adds them with CreateTrack and sets fixedDuration.</summary>
