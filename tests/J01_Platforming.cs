@@ -137,10 +137,12 @@ public class J01_Platforming : GameTest
         Floor(30);
         Hill("Solid");
         Block("Ice", new Vector2(9, 1), new Vector2(4, 4), "PhysicsTriggers", true).AddComponent<PhysicsZone>().Slippery = true;
+        Block("Pool", new Vector2(5, 1), Vector2.one, "Water", true);
         var pc = Player(new Vector2(5, 2));
         Host.Step(60);
         Assert.True(pc.Grounded);
         Assert.Equal(5f, pc.transform.position.x, 2);
+        Assert.True(pc.Swimming);
 
         pc.transform.position = new Vector3(7.2f, 2);
         Host.Step(60);

@@ -143,7 +143,9 @@ public class J23_Arenas : GameTest
         var go = Inactive("Ambush", new Vector2(0, 2));
         go.AddComponent<BoxCollider2D>().size = new Vector2(20, 3);
         go.GetComponent<Collider2D>().isTrigger = true;
-        go.AddComponent<AreaEnemy>().Prefab = Host.Prefab("Ghost");
+        var ghost = Host.Prefab("Ghost");
+        ghost.AddComponent<BoxCollider2D>();
+        go.AddComponent<AreaEnemy>().Prefab = ghost;
         go.SetActive(true);
         Host.Step(20);
         var ghosts = Object.FindObjectsOfType<Transform>();
@@ -155,5 +157,6 @@ public class J23_Arenas : GameTest
         Object.Destroy(first.gameObject);
         Host.Step(40);
         Assert.Equal(2, System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == "Ghost(Clone)").Length);
+        Assert.Empty(Host.Exceptions);
     }
 }

@@ -8,12 +8,13 @@ using Xunit;
 public class J25_SaveSlots : GameTest
 {
     GameObject newGame, def;
+    bool entered;
 
-    static void Game()
+    void Game()
     {
         new GameObject("Saves", typeof(SaveManager), typeof(SceneTransitionManager));
         new GameObject("Events", typeof(EventSystem));
-        Host.RegisterScene("StartingArea", () => new GameObject("Door", typeof(Entrance)));
+        Host.RegisterScene("StartingArea", () => new GameObject("Door").AddComponent<Entrance>().OnEnter.AddListener(() => entered = true));
     }
 
     SaveFilePreview Slot(string file, params string[] icons)
@@ -65,6 +66,7 @@ public class J25_SaveSlots : GameTest
         ui.Confirm();
         Host.Step(3);
         Assert.Equal("StartingArea", Host.SceneName);
+        Assert.True(entered);
         SaveFile.current.SetFlag("Key", true);
 
         Host.Reset();

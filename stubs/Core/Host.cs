@@ -90,6 +90,8 @@ namespace UnityEngine
             inStep = true;
             try
             {
+                // A load asked between frames completes before the next one, as at the end of the frame that asked it.
+                if (pendingScene >= 0) { int s = pendingScene; pendingScene = -1; LoadNow(s); }
                 frameCount++;
                 double dt = FrameTime * timeScale;
                 time += dt; realtime += FrameTime;
@@ -484,7 +486,7 @@ namespace UnityEngine
         internal static void LoadScene(int index)
         {
             if (index < 0 || index >= scenes.Count) throw new ArgumentException("No scene of build index " + index + " is registered with Host.RegisterScene.");
-            // As in Unity, the load completes at the end of the (next) frame, never during the call.
+            // As in Unity, the load completes at the end of the frame, never during the call.
             pendingScene = index;
         }
 
@@ -547,7 +549,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        /// <summary>At the end of the current frame (outside Host.Step, of the next one); throws if no builder is registered.</summary>
+        /// <summary>At the end of the current frame (outside Host.Step, before the next one); throws if no builder is registered.</summary>
         public static void LoadScene(int sceneBuildIndex) => Host.LoadScene(sceneBuildIndex);
         public static void LoadScene(string sceneName) => Host.LoadScene(sceneName);
     }

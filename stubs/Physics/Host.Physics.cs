@@ -1,7 +1,8 @@
 // Stand-in for Unity's 2D trigger messages (OnTriggerEnter2D, OnTriggerStay2D, OnTriggerExit2D), written for this project's scripts; not Unity's code.
-// Differences from Unity, on purpose: no Rigidbody2D is needed and there is no layer collision matrix, so every pair of
-// overlapping colliders with at least one trigger counts (except two colliders on one GameObject or on one Rigidbody2D),
-// and each message goes to the collider's own GameObject only. Touching edges do not count as overlapping.
+// Differences from Unity, on purpose: no Rigidbody2D is needed and the layer collision matrix holds only the project's
+// one rule (the "Pickups" layer meets the "Player" layer alone), so every other pair of overlapping colliders with at
+// least one trigger counts (except two colliders on one GameObject or on one Rigidbody2D), and each message goes to the
+// collider's own GameObject only. Touching edges do not count as overlapping.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -11,6 +12,7 @@ namespace UnityEngine
     {
         // Pairs that overlapped after the previous fixed step.
         static HashSet<TriggerPair> triggerPairs = new HashSet<TriggerPair>();
+        static readonly int pickups = LayerMask.NameToLayer("Pickups"), player = LayerMask.NameToLayer("Player");
 
         static partial void StepPhysics()
         {
@@ -28,6 +30,7 @@ namespace UnityEngine
                     var (b, sb, bb) = live[j];
                     if (j == i || b.isTrigger && j < i) continue; // two triggers pair once
                     if (ReferenceEquals(a.gameObject, b.gameObject) || ba != null && ReferenceEquals(ba, bb)) continue;
+                    if (!Meets(a, b) || !Meets(b, a)) continue;
                     if (Physics2D.Inside(sa.c - sb.c, sa.h + sb.h, sa.r + sb.r)) now.Add(new TriggerPair(a, b));
                 }
             }
@@ -39,6 +42,8 @@ namespace UnityEngine
             foreach (var p in now)
                 p.Send(before.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
         }
+
+        static bool Meets(Collider2D x, Collider2D y) => x.gameObject.layer != pickups || y.gameObject.layer == player;
 
         readonly struct TriggerPair : System.IEquatable<TriggerPair>
         {

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        // Unity's built-in layers 0 and 2, then one user layer (from 8) for every layer name the scripts use.
+        // Unity's built-in layers 0, 2 and 4, then one user layer (from 8) for every layer name the scripts use.
         static readonly string[] names = Table();
 
         static string[] Table()
@@ -13,6 +13,7 @@ namespace UnityEngine
             var t = new string[32];
             t[0] = "Default";
             t[2] = "Ignore Raycast";
+            t[4] = "Water";
             string[] user = { "Solid", "SemiSolid", "Stairs", "Ledges", "PhysicsTriggers", "Audio", "Player", "Enemy",
                               "Hitbox", "Pickups", "Interactable", "BodyPush", "AIStop", "LightningRelay" };
             Array.Copy(user, 0, t, 8, user.Length);
