@@ -150,6 +150,8 @@ public class Mobile : MonoBehaviour
 
     public void ApplyFlinch(AttackData ad)
     {
+        if (ad.SuperArmor)
+            return;
         if (!ad.NoKnockBack)
             HMomentum = ad.ForceAndDirection;
         if (ad.VerticalForce != 0)

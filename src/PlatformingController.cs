@@ -50,7 +50,7 @@ public class PlatformingController : Mobile, IControllable {
 
     private void Struck(AttackData ad) {
         ApplyFlinch(ad);
-        if (!ad.blocked) {
+        if (!ad.blocked && !ad.SuperArmor) {
             FlinchEnd = Time.timeSinceLevelLoad + ad.StunFrames / 60f;
             LedgeGrabDuration = 0;
             Suspend = false;

@@ -123,6 +123,7 @@ public class J03_HealthAndDamage : GameTest
         var enemy = foe.GetComponent<MobileEnemy>();
         foe.Strike(Hit(4));
         Assert.False(enemy.Flinching);
+        Assert.Equal(0f, enemy.HMomentum);
         foe.GetComponent<SuperArmor>().enabled = false;
         foe.Strike(Hit(4));
         Assert.True(enemy.Flinching);

@@ -35,11 +35,14 @@ public class J07_Pickups : GameTest
         Assert.False(shield);
         Assert.Equal(7, hp.HPLeft);
         Assert.Equal(4, hp.bonusHealthLeft);
-        var hit = new AttackData { Damage = 3 };
+        var hit = new AttackData { Damage = 3, StunFrames = 30, ForceAndDirection = -3 };
         hp.Strike(hit);
         Assert.Equal(7, hp.HPLeft);
         Assert.Equal(1, hp.bonusHealthLeft);
         Assert.True(hit.SuperArmor);
+        var pc = hp.GetComponent<PlatformingController>();
+        Assert.True(pc.InControl);
+        Assert.NotEqual(-3f, pc.HMomentum);
         Assert.Empty(Host.Exceptions);
     }
 
