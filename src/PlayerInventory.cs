@@ -105,6 +105,7 @@ public class PlayerInventory : MonoBehaviour
                 SaveFile.current.Data.head = equipment.name;
                 break;
         }
+        SaveFile.current.Save();
         PaintSprite();
     }
 
@@ -158,6 +159,7 @@ public class PlayerInventory : MonoBehaviour
                 SaveFile.current.Data.head = "";
                 break;
         }
+        SaveFile.current.Save();
         PaintSprite();
         
     }

@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// One save slot, kept as JSON in its own file under Application.persistentDataPath. Nothing asks
-/// to save, so setting a flag writes the file; the scene transition writes it too.
+/// One save slot, kept as JSON in its own file under Application.persistentDataPath. Setting a
+/// flag writes the file; the scene transition and a change of the worn outfit write it too.
 /// </summary>
 public class SaveFile
 {

@@ -87,7 +87,7 @@ public class J30_Shop : GameTest
         Assert.Equal(50, MoneyCounter.Held);
         Assert.Same(socks, inv.Legs);
         Assert.True(SaveFile.Load("shop").HasFlag("Red socks"));
-        Assert.Equal("Red socks", SaveFile.current.Data.legs);
+        Assert.Equal("Red socks", SaveFile.Load("shop").Data.legs);
         Assert.Equal("(sold) Red socks", Text(list.Buttons[1]));
         Host.Click(Entry(1));
         Host.Click(Entry(0));

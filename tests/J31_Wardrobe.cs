@@ -72,11 +72,11 @@ public class J31_Wardrobe : GameTest
         Host.Step(1);
         Assert.Equal(new Color(0, 0, 1, 0.5f), Pixels()[1]);
         Assert.Equal(Color.gray, go.GetComponentInChildren<TextMeshProUGUI>().color);
-        Assert.Equal("Red socks", SaveFile.current.Data.legs);
+        Assert.Equal("Red socks", SaveFile.Load("w").Data.legs);
         Host.Click(go.GetComponentInChildren<Button>());
         Host.Step(1);
         Assert.Equal(Color.clear, Pixels()[1]);
-        Assert.Equal("", SaveFile.current.Data.legs);
+        Assert.Equal("", SaveFile.Load("w").Data.legs);
         Assert.Equal(Color.white, go.GetComponentInChildren<TextMeshProUGUI>().color);
     }
 
