@@ -20,7 +20,7 @@ public class ArcadeScoring : MonoBehaviour
     {
         
         // Pauses the game; the realtime waits below keep the counting running.
-        Time.timeScale = 0;
+        Time.timeScale = ScreenFreeze.GameSpeed = 0;
         
         yield return DisplayScore(killText, KillBonus());
         yield return DisplayScore(timeText, TimeBonus());
@@ -75,6 +75,7 @@ public class ArcadeScoring : MonoBehaviour
 
     public void Quit()
     {
+        Time.timeScale = ScreenFreeze.GameSpeed = 1;
         SceneManager.LoadScene(0);
     }
 

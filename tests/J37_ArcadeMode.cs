@@ -69,6 +69,7 @@ public class J37_ArcadeMode : GameTest
         Host.Step(1);
         ArcadeKillCounter.Kills = 3;
         Host.Run(2.3f);
+        ScreenFreeze.Freeze(1);
         new GameObject("Goal").AddComponent<EndItAll>();
         var shown = new List<string>();
         for (int i = 0; i < 600; i++)
@@ -78,6 +79,10 @@ public class J37_ArcadeMode : GameTest
         }
         Assert.Equal("420", score.timeText.text);
         Assert.Equal(new[] { "0", "20", "420", "1420" }, shown);
+        Host.RegisterScene("Title", () => { });
+        score.Quit();
+        Host.Step(2);
+        Assert.Equal(1f, Time.timeScale);
 
         Host.Reset();
         GameMode.Current = GameMode.Mode.standard;
