@@ -12,20 +12,20 @@ public class Volume : MonoBehaviour
 
     public static float Steps
     {
-        get => instance.GetVolume("StepVolume");
-        set => instance.SetVolume("StepVolume", value);
+        get => Instance.GetVolume("StepVolume");
+        set => Instance.SetVolume("StepVolume", value);
     }
 
     public static float Music
     {
-        get => instance.GetVolume("MusicVolume");
-        set => instance.SetVolume("MusicVolume", value);
+        get => Instance.GetVolume("MusicVolume");
+        set => Instance.SetVolume("MusicVolume", value);
     }
 
     public static float Effects
     {
-        get => instance.GetVolume("SFXVolume");
-        set => instance.SetVolume("SFXVolume", value);
+        get => Instance.GetVolume("SFXVolume");
+        set => Instance.SetVolume("SFXVolume", value);
     }
 
     private static Volume instance;
@@ -49,7 +49,7 @@ public class Volume : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        if(instance == null)
+        if(Instance == this)
         {
             DontDestroyOnLoad(gameObject);
             instance = this;

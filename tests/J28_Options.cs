@@ -7,12 +7,13 @@ public class J28_Options : GameTest
 {
     static AudioMixer mixer;
 
-    static OptionsMenu Options()
+    static OptionsMenu Options(AudioMixer volume = null)
     {
         var go = Inactive("Options");
         var menu = go.AddComponent<OptionsMenu>();
         foreach (var f in new[] { "_music", "_steps", "_sfx" }) Set(menu, f, new GameObject(f).AddComponent<Slider>());
         foreach (var f in new[] { "UpIsJump", "DiagonalCrouch", "Fullscreen" }) Set(menu, f, new GameObject(f).AddComponent<Toggle>());
+        if (volume != null) new GameObject("Audio").AddComponent<Volume>().audioModule = volume;
         go.SetActive(true);
         Host.Step(1);
         return menu;
@@ -53,6 +54,16 @@ public class J28_Options : GameTest
         Assert.False(menu.Fullscreen.isOn);
         NewInputSystem.UpIsJump = false;
         NewInputSystem.DiagonalCrouch = true;
+    }
+
+    [Fact]
+    public void Options_starting_before_the_volume_find_and_keep_it()
+    {
+        var menu = Options(mixer = new AudioMixer());
+        Host.SetSlider(menu._music, 0.5f);
+        Assert.True(mixer.GetFloat("MusicVolume", out _));
+        Assert.True(Object.FindObjectOfType<Volume>());
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
