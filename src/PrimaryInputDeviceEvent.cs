@@ -19,6 +19,12 @@ public class PrimaryInputDeviceEvent : MonoBehaviour
         PlayerInput_onControlsChanged(playerInput);
     }
 
+    private void OnEnable()
+    {
+        if (playerInput)
+            playerInput.onControlsChanged += PlayerInput_onControlsChanged;
+    }
+
     private void OnDisable()
     {
         playerInput.onControlsChanged -= PlayerInput_onControlsChanged;

@@ -108,6 +108,8 @@ public class J29_KeyRebinding : GameTest
         Host.Step(1);
         Host.SetDevice(InputOf(pc), new Gamepad());
         Host.SetDevice(InputOf(pc), new UnityEngine.InputSystem.DualShock.DualShockGamepad());
+        prompts.gameObject.SetActive(false);
+        prompts.gameObject.SetActive(true);
         Host.SetDevice(InputOf(pc), Keyboard.current);
         Assert.Equal("KXDK", shown);
         Host.ChangeDevice(Gamepad.current, InputDeviceChange.Added);
