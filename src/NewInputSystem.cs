@@ -214,9 +214,13 @@ public class NewInputSystem : MonoBehaviour
 
     public void SaveBindings()
     {
+        PlayerPrefs.SetString("Bindings", inputManager.actions.SaveBindingOverridesAsJson());
+        PlayerPrefs.Save();
     }
 
     private void LoadBindings()
     {
+        if (PlayerPrefs.HasKey("Bindings"))
+            inputManager.actions.LoadBindingOverridesFromJson(PlayerPrefs.GetString("Bindings"));
     }
 }

@@ -90,6 +90,23 @@ public class J29_KeyRebinding : GameTest
     }
 
     [Fact]
+    public void Rebound_keys_are_kept_for_the_next_run()
+    {
+        var pc = Player(Vector2.zero);
+        InputOf(pc).actions["Jump"].AddBinding("<Keyboard>/space");
+        Host.Step(1);
+        InputOf(pc).actions["Jump"].PerformInteractiveRebinding().Start();
+        Host.CompleteRebind("<Keyboard>/k");
+        Object.Destroy(pc.gameObject);
+        Host.Step(1);
+        Host.Reset();
+        var jump = InputOf(Player(Vector2.zero)).actions["Jump"];
+        jump.AddBinding("<Keyboard>/space");
+        Host.Step(1);
+        Assert.Equal("K", jump.GetBindingDisplayString());
+    }
+
+    [Fact]
     public void Prompts_follow_the_device_keybind_toggles_and_disconnect_is_reported()
     {
         var pc = Player(Vector2.zero);

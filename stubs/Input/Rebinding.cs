@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input System package (rebinding and binding setup), written for this project's scripts; not Unity's code.
+// Stand-in for Unity's Input System package (rebinding, binding setup and saved binding overrides), written for this project's scripts; not Unity's code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +24,26 @@ namespace UnityEngine.InputSystem
             if (bindingIndex >= action.bindingList.Count) throw new ArgumentOutOfRangeException(nameof(bindingIndex));
             return new RebindingOperation(action, bindingIndex);
         }
+
+        /// <summary>The bindings' paths as JSON by action name and binding index; a rebind here changes the path itself, so every path is written.</summary>
+        public static string SaveBindingOverridesAsJson(this InputActionAsset actions) => JsonUtility.ToJson(new Overrides
+        {
+            bindings = actions.actions.SelectMany(a => a.bindingList.Select((b, i) => new Override { action = a.name, index = i, path = b.path })).ToList()
+        });
+
+        /// <summary>Puts the saved paths back on the bindings of the asset that are still there.</summary>
+        public static void LoadBindingOverridesFromJson(this InputActionAsset actions, string json)
+        {
+            foreach (var o in JsonUtility.FromJson<Overrides>(json).bindings)
+            {
+                var action = actions.actions.Find(a => a.name == o.action);
+                if (action != null && o.index < action.bindingList.Count)
+                    action.bindingList[o.index] = new InputBinding { path = o.path };
+            }
+        }
+
+        [Serializable] class Overrides { public List<Override> bindings; }
+        [Serializable] class Override { public string action; public int index; public string path; }
 
         /// <summary>Waits after Start until the host presses a control (Host.CompleteRebind).</summary>
         public sealed class RebindingOperation
