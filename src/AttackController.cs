@@ -157,6 +157,7 @@ public class AttackController : MonoBehaviour, IControllable
         if ((pc.Flinching || Blocking) && InputToken.Special && Burst != null && mana.Left >= manaCost && !pc.Health.KO)
         {
             pc.Flinching = false;
+            Blocking = false;
             manaDebt = true;
             StartCoroutine(PlayAttack(Burst));
             InputToken.ClearSpecial();
@@ -651,11 +652,12 @@ public class AttackController : MonoBehaviour, IControllable
                 }
             }
             // A counter during the counter window is checked before a plain attack out of block.
-            if (CanCounter && InputToken.Attack)
+            if (CanCounter && CounterAttack != null && InputToken.Attack)
             {
                 Animator.SetBool("Blocking", false);
                 Animator.ResetTrigger("StartBlock");
                 Blocking = false;
+                InputToken.ClearAttack();
                 yield return PlayAttack(CounterAttack);
                 break;
             }
@@ -665,6 +667,7 @@ public class AttackController : MonoBehaviour, IControllable
                 Animator.SetBool("Blocking", false);
                 Animator.ResetTrigger("StartBlock");
                 Blocking = false;
+                InputToken.ClearAttack();
                 yield return PlayAttack(NeutralAttack);
                 break;
             }
@@ -888,6 +891,8 @@ public static class AttackExtentions
         }
         int hitNum = collider.Cast(Vector2.zero, hit);
         int strikeCount = 0;
+        // What the handlers of one target change in the hit is put back before the next target.
+        var given = (data.Damage, data.ForceAndDirection, data.blocked, data.Sweep, data.SuperArmor);
         for (int i = 0; i < hitNum; i++)
         {
             if (hit[i].transform != source.transform)
@@ -895,6 +900,7 @@ public static class AttackExtentions
                 IStrikeable found = hit[i].transform.GetComponent<IStrikeable>();
                 if (found != null && !struck.Contains(found))
                 {
+                    (data.Damage, data.ForceAndDirection, data.blocked, data.Sweep, data.SuperArmor) = given;
                     found.Strike(data);
                     // A target is counted and remembered only if its handler did not set ignore,
                     // so an ignoring target can still be struck on a later frame.

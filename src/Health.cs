@@ -55,7 +55,7 @@ public class Health : MonoBehaviour, IStrikeable, IHealth
         attackData.Struck = this;
 
         // Freezes the screen for a killing blow on an enemy still alive.
-        if (Loss < MaxHP && attackData.Damage >= HPLeft)
+        if (Loss < MaxHP && attackData.Damage >= HPLeft + bonusHealthLeft && !gainmana)
         {
             ScreenFreeze.Freeze(6);
         }

@@ -34,6 +34,7 @@ public class HealthPickup : MonoBehaviour, ResetManager.IOnReset
                 // Low health mode halves healing, so 100 becomes 50 (integer division rounds
                 // down).
                 h.Heal(Difficulty.LowHealth ? Heal / 2 : Heal);
+                h.RefillBonusHealth(Heal);
                 if (Respawn)
                     gameObject.SetActive(false);
                 else

@@ -51,7 +51,10 @@ public class HoppieAI : MonoBehaviour {
             if (tick++ % 60 == 30) {
                 if (LostPlayer) {
                     spotMissCount++;
-                    if (spotMissCount > 2) SetState(State.passive);
+                    if (spotMissCount > 2) {
+                        spotMissCount = 0;
+                        SetState(State.passive);
+                    }
                 } else {
                     spotMissCount = 0;
                 }

@@ -18,19 +18,18 @@ public class MoveResolver : MonoBehaviour
 
         if (hit)
         {
-            
+            complete = false;
             // A horizontal wall side is only reported when the hit lies on the side we are moving
             // toward, so landing on a floor while walking gives 0.
             if (distance.x != 0 && Mathf.Sign(distance.x) == (Mathf.Sign(hit.point.x - transform.position.x)))
                 zHit = (int)(Mathf.Sign(hit.point.x - transform.position.x));
 
-            // A fraction of zero means we started touching; the move then counts as incomplete and
-            // only the blocked horizontal part is dropped.
+            // A fraction of zero means we started touching; only the blocked horizontal part is then
+            // dropped.
             if (hit.fraction > 0)
                 distance *= hit.fraction;
             else
             {
-                complete = false;
                 if (distance.x != 0)
                 {
                     if (distance.x < 0 && hit.point.x < transform.position.x)

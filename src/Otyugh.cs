@@ -133,7 +133,7 @@ public class Otyugh : MobileEnemy
         // The counter strikes on step 35, while momentum keeps only 20% each step.
         if (stateDuration == 35)
         {
-            AttackExtentions.Strike(this, StrikeHitbox,
+            AttackExtentions.Strike(this, CounterHitbox,
                 new AttackData()
                 {
                     Damage = 3,

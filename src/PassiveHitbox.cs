@@ -117,10 +117,10 @@ public class PassiveHitbox : MonoBehaviour
     /// </summary>
     public void ForceOnToStruck(Health fren)
     {
-        // Replaces the whole struck list, so earlier victims may be hit again after the 30 step
+        // Earlier victims stay in the struck list, so all may be hit again after the 30 step
         // cooldown.
-        Struck.Clear();
-        Struck.Add(fren);
+        if (!Struck.Contains(fren))
+            Struck.Add(fren);
         cooldown = 30;
     }
 

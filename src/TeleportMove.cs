@@ -9,7 +9,7 @@ public class TeleportMove : MonoBehaviour, IAttackSpawnedObject
 
     void Start()
     {
-        // Under 25% HP only LowHealth points are used; otherwise only points at least
+        // Under 25% HP only LowHealth points are used; otherwise only other points at least
         // minimumDistance from the teleport spot.
         bool lowHP = Source.GetComponent<Health>().HPPercent < 0.25f;
 
@@ -22,10 +22,16 @@ public class TeleportMove : MonoBehaviour, IAttackSpawnedObject
         }
         else
         {
-            teleportPoints = teleportPoints.Where(p => Vector2.SqrMagnitude(p.transform.position - (Vector3)pos) >= sqdis).ToArray();
+            teleportPoints = teleportPoints.Where(p => !p.LowHealth && Vector2.SqrMagnitude(p.transform.position - (Vector3)pos) >= sqdis).ToArray();
         }
 
-        // Random.Range with ints excludes the upper bound; an empty list leaves no index to pick.
+        // With no point left the enemy stays where it is.
+        if (teleportPoints.Length == 0)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        // Random.Range with ints excludes the upper bound.
         var selected = teleportPoints[Random.Range(0, teleportPoints.Length)];
 
         Source.transform.position = selected.transform.position;

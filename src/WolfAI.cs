@@ -124,6 +124,8 @@ public class WolfAI : MonoBehaviour {
         GetComponent<Animator>().SetTrigger("Spot");
         // Easy difficulty doubles the reaction pause, 0.8 against 0.4 seconds.
         yield return new WaitForSeconds(Difficulty.EasyEnemies ? 0.8f : 0.4f);
+        // A hit during the pause has already chosen the next state.
+        if (CurrentState != State.transition) yield break;
         // Sight is checked again after the pause; if the player has gone, the wolf resumes patrol.
         if (GetComponent<Sentry>().CanSee(PlayerPosition)) {
             GetComponent<Animator>().SetTrigger("Alert");

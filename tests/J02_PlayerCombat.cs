@@ -190,6 +190,46 @@ public class J02_PlayerCombat : GameTest
     }
 
     [Fact]
+    public void Counter_out_of_a_block_uses_the_press_once_and_a_parry_with_no_counter_pattern_keeps_blocking()
+    {
+        Fighter();
+        ac.NeutralAttack = Move("Jab", 6);
+        ac.CounterAttack = Move("Counter", 4);
+        var input = InputOf(pc);
+        Host.Perform(input, "Block");
+        Host.Step(3);
+        Struck(2);
+        Tap(pc, "Attack");
+        Host.Release(input, "Block");
+        Host.Step(5);
+        Assert.Equal("Counter", Playing);
+        pc.GetComponent<Animator>().state = null;
+        Host.Step(15);
+        Assert.Null(Playing);
+
+        ac.CounterAttack = null;
+        Host.Perform(input, "Block");
+        Host.Step(3);
+        Struck(2);
+        Tap(pc, "Attack");
+        Host.Step(30);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void A_target_that_blocks_a_hit_leaves_it_whole_for_the_next()
+    {
+        Fighter();
+        ac.NeutralAttack = Move("Jab", 15, Part(strike));
+        Health a = Dummy(-1.2f), b = Dummy(-1.6f);
+        a.BeforeStruck += ad => ad.Damage -= 2;
+        b.BeforeStruck += ad => ad.Damage -= 2;
+        Tap(pc, "Attack");
+        Host.Step(40);
+        Assert.Equal((2, 2), (a.Loss, b.Loss));
+    }
+
+    [Fact]
     public void Special_needs_mana_costs_nothing_if_interrupted_and_dodge_frames_shield_the_player()
     {
         Fighter();

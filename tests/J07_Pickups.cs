@@ -75,6 +75,7 @@ public class J07_Pickups : GameTest
         Pickup<HealthPickup>(0);
         Host.Step(4);
         Assert.Null(Object.FindObjectOfType<HealthPickup>());
+        Assert.Equal(4, hp.bonusHealthLeft);
         Difficulty.DifficultyLevel = Difficulty.Level.brutal;
         var shield = Pickup<ShieldPickup>(8);
         Host.Step(2);

@@ -55,6 +55,9 @@ public class J12_Hazards : GameTest
         Host.Run(0.5f);
         Assert.True(bolt.activeSelf);
         Assert.Equal(100, pc.Health.Loss);
+        hit.ForceOnToStruck(new GameObject("Cart").AddComponent<Health>());
+        Host.Step(2);
+        Assert.Equal(100, pc.Health.Loss);
         Host.Run(0.6f);
         Assert.False(bolt.activeSelf);
         Host.Run(3.1f);

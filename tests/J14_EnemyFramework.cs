@@ -164,6 +164,26 @@ public class J14_EnemyFramework : GameTest
     }
 
     [Fact]
+    public void Woken_enemy_again_takes_three_missed_checks_to_give_up()
+    {
+        Scene(-8);
+        var go = EnemyBody(Inactive("Grunt", new Vector3(4, 0.5f)), 10, true);
+        go.AddComponent<MobileEnemy>();
+        var ai = go.AddComponent<BasicAI>();
+        ai.ActiveScripts = ai.PassiveScripts = new MonoBehaviour[0];
+        go.SetActive(true);
+        Host.Step(1);
+        for (int i = 0; i < 2; i++)
+        {
+            Hit(go, 1);
+            Host.Run(1.3f);
+            Assert.Equal(BasicAI.State.active, ai.CurrentState);
+            Host.Run(2.5f);
+            Assert.Equal(BasicAI.State.passive, ai.CurrentState);
+        }
+    }
+
+    [Fact]
     public void Pattern_start_and_land_cancel_reach_the_enemy_animator()
     {
         Scene(-8);

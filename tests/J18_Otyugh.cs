@@ -11,7 +11,7 @@ public class J18_Otyugh : GameTest
         var o = go.AddComponent<Otyugh>();
         var hb = Block("Maw", new Vector2(-1, 0.5f), new Vector2(1.2f, 1), "Hitbox", true);
         hb.transform.SetParent(go.transform);
-        o.StrikeHitbox = hb.GetComponent<Collider2D>();
+        o.StrikeHitbox = o.CounterHitbox = hb.GetComponent<Collider2D>();
         o.Projectile = Host.Prefab("Glob").AddComponent<Projectile>();
         o.Projectile.gravity = 10;
         o.ProjetileSpawnPoint = new GameObject("Mouth");

@@ -60,7 +60,7 @@ public class J22_TinkerBoss : GameTest
         new GameObject("B").AddComponent<TeleportPoint>().transform.position = new Vector3(5, 0.5f);
         var low = new GameObject("C").AddComponent<TeleportPoint>();
         low.LowHealth = true;
-        low.transform.position = new Vector3(-1, 0.5f);
+        low.transform.position = new Vector3(-4, 0.5f);
         Host.Step(4);
         Assert.Equal(15, hp.BonusHealthLeft);
         Assert.True(ff.spriteRenderer.enabled);
@@ -83,9 +83,15 @@ public class J22_TinkerBoss : GameTest
         var tp = Host.Prefab("Teleport").AddComponent<TeleportMove>();
         Cast(tp);
         Assert.Equal(5, boss.transform.position.x, 1);
+        Cast(tp);
+        Assert.Equal(1, boss.transform.position.x, 1);
         Hit(15);
         Cast(tp);
-        Assert.Equal(-1, boss.transform.position.x, 1);
+        Assert.Equal(-4, boss.transform.position.x, 1);
+        low.LowHealth = false;
+        Cast(tp);
+        Assert.Equal(-4, boss.transform.position.x, 1);
+        Assert.Empty(Object.FindObjectsOfType<TeleportMove>());
         Assert.Empty(Host.Exceptions);
     }
 
