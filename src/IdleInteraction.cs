@@ -40,7 +40,7 @@ public class IdleInteraction : MonoBehaviour
     {
         // Any horizontal momentum stops the timeline, and this repeats every frame while it stays
         // nonzero.
-        if (Mobile.HMomentum != 0)
+        if (Mobile && Mobile.HMomentum != 0)
         {
             Interrupt();
         }

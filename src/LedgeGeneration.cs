@@ -53,7 +53,7 @@ public class LedgeGeneration : MonoBehaviour
 		 // A Terrain tile takes precedence, and SemiSolid is consulted only when Terrain is empty.
 		 // Exluded must be assigned before Generate.
 		 var tile1 = Terrain.GetTile(spot);
-		if (tile1 == null)
+		if (tile1 == null && SemiSolid)
 		{
             tile1= SemiSolid.GetTile(spot);
 		}

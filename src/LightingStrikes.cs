@@ -41,9 +41,12 @@ public class LightingStrikes : MonoBehaviour
             count = LightningPatterns.Length;
         }
         var playables = new List<PlayableDirector>(LightningPatterns);
-        // Shuffles a copy so the serialized array order is kept; the comparer returns random
-        // results.
-        playables.Sort((a, b) => Random.Range(-9999, 9999));
+        // Shuffles a copy so the serialized array order is kept.
+        for (int i = playables.Count - 1; i > 0; i--)
+        {
+            int j = Random.Range(0, i + 1);
+            (playables[i], playables[j]) = (playables[j], playables[i]);
+        }
         for (int i = 0; i < count; i++)
         {
             playables[i].Play();

@@ -44,6 +44,10 @@ public class LightningBolt : MonoBehaviour
     {
       this.target = hit.collider.GetComponent<LightningRelay>();
     }
+    else
+    {
+      this.target = null;
+    }
     StartCoroutine(FireRoutine());
   }
 

@@ -22,7 +22,7 @@ public class Minecart : Mobile, ResetManager.IOnReset
   private void Minecart_OnStruck(AttackData obj)
   {
     // Adds one extra unit in the hit's direction so even a weak hit moves the cart.
-    HMomentum += obj.ForceAndDirection+Mathf.Sign(obj.ForceAndDirection);
+    HMomentum += obj.ForceAndDirection+System.Math.Sign(obj.ForceAndDirection);
     // Freezes the cart for some physics steps, e.g. damage 3 gives 14 steps.
     hitLag = 8 + obj.Damage * 2;
 

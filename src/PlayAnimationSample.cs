@@ -9,7 +9,7 @@ public class PlayAnimationSample : MonoBehaviour
 
     PlayableGraph playableGraph;
 
-    private void Start()
+    private void OnEnable()
     {
         playableGraph = PlayableGraph.Create();
         // GameTime follows Time.timeScale, so the clip pauses when the game does.

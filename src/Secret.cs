@@ -108,10 +108,10 @@ public class Secret : MonoBehaviour
         if (SecretCover)
             SecretCover.color = Color.white;
 
-        // Sprites end clear after fading in, unlike the cover which ends white.
+        // Sprites end white after fading in, as the cover does.
         for (int j = 0; j < Sprites.Length; j++)
         {
-            Sprites[j].color = Color.clear;
+            Sprites[j].color = Color.white;
         }
 
     }

@@ -217,6 +217,9 @@ public class J01_Platforming : GameTest
         gen.Generate();
         var spots = gen.transform.Cast<Transform>().Select(t => (Vector2)t.position).OrderBy(p => p.x).ToArray();
         Assert.Equal(new[] { new Vector2(2.5f, 1.5f), new Vector2(4.5f, 1.5f), new Vector2(7.5f, 1.5f), new Vector2(8.5f, 1.5f), new Vector2(9.5f, 0.5f) }, spots);
+        gen.SemiSolid = null;
+        gen.Generate();
+        Assert.Equal(3, gen.transform.childCount);
     }
 
     [Fact]

@@ -134,6 +134,7 @@ public class J11_SwitchesAndTriggers : GameTest
         Host.Run(1.5f);
         Assert.Equal(Color.white, again.SecretCover.color);
         Assert.True(again.Sprites[0].gameObject.activeSelf);
+        Assert.Equal(Color.white, again.Sprites[0].color);
         Assert.True(again.GetComponent<Collider2D>().enabled);
     }
 

@@ -90,6 +90,15 @@ public class J22_TinkerBoss : GameTest
     }
 
     [Fact]
+    public void Object_placed_under_a_player_high_above_the_ground_stays_where_it_was_cast()
+    {
+        Scene(new Vector2(-3, 8));
+        Host.Step(2);
+        Cast(Host.Prefab("Pillar").AddComponent<PlaceUnderTarget>());
+        Assert.Equal(new Vector3(0, 0.5f), Object.FindObjectOfType<PlaceUnderTarget>().transform.position);
+    }
+
+    [Fact]
     public void Shield_charges_refill_only_while_idle_at_full_then_half_health_up_to_the_limit()
     {
         Scene(new Vector2(-20, 0.5f));

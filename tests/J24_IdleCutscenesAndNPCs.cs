@@ -49,6 +49,14 @@ public class J24_IdleCutscenesAndNPCs : GameTest
     }
 
     [Fact]
+    public void Idle_scene_waits_without_errors_for_an_enemy_to_spawn()
+    {
+        new GameObject("Idle", typeof(PlayableDirector)).AddComponent<IdleInteraction>();
+        Host.Step(3);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void Guide_takes_over_the_player_walks_and_jumps_them_after_it_and_hands_control_back()
     {
         Floor(40);

@@ -56,6 +56,20 @@ public class J43_VisualEffects : GameTest
     }
 
     [Fact]
+    public void Animation_sample_plays_its_clip_again_when_enabled_again()
+    {
+        var go = Inactive("Sample");
+        var animator = go.AddComponent<Animator>();
+        var clip = go.AddComponent<PlayAnimationSample>().clip = new AnimationClip { length = 1 };
+        go.SetActive(true);
+        Host.Step(1);
+        go.SetActive(false);
+        go.SetActive(true);
+        Host.Step(1);
+        Assert.Same(clip, animator.graphClip);
+    }
+
+    [Fact]
     public void Pool_reuses_finished_effects_and_takes_delayed_ones_late()
     {
         var pool = Pool();
