@@ -29,8 +29,8 @@ public class CreditsParser
 
     public IEnumerable<string> GetRandom()
     {
-        // Sorts the stored list in place, so GetInOrder returns this shuffled order afterwards.
-        names.Sort((a, b) => UnityEngine.Random.Range(int.MinValue, int.MaxValue));
+        // Replaces the stored list, so GetInOrder returns this shuffled order afterwards.
+        names = names.OrderBy(n => UnityEngine.Random.value).ToList();
         return names;
     }
 }

@@ -19,4 +19,9 @@ public class DisconnectEvent : MonoBehaviour
             OnDisconnect?.Invoke();
         }
     }
+
+    private void OnDestroy()
+    {
+        InputSystem.onDeviceChange -= InputSystem_onDeviceChange;
+    }
 }

@@ -72,7 +72,7 @@ public class KeyBindUI : MonoBehaviour
     IEnumerator ListenDelay(string button)
     {
         // Selection is cleared so the submit press that opened the rebind is not read as the new
-        // binding; it is restored on completion.
+        // binding; it is restored when the rebind completes or is cancelled.
         LastSelected = EventSystem.current.currentSelectedGameObject;
         EventSystem.current.SetSelectedGameObject(null);
         // Realtime wait, so the rebind still starts while the game is paused with timeScale at
@@ -104,6 +104,11 @@ public class KeyBindUI : MonoBehaviour
             .OnComplete(e => {
                 buttonTexts[actionToRebind.name].text = e.action.GetBindingDisplayString();
                 EventSystem.current.SetSelectedGameObject(LastSelected);
+                e.Dispose();
+            })
+            .OnCancel(e => {
+                EventSystem.current.SetSelectedGameObject(LastSelected);
+                e.Dispose();
             })
             .Start();
 

@@ -68,7 +68,7 @@ public class KeyItemDisplay : MonoBehaviour
             Hide("Key1");
             Hide("Key2");
             Show("Key");
-            SaveManager.Instance.SaveFile.SetFlag("Key", true);
+            SaveManager.Instance?.SaveFile.SetFlag("Key", true);
         }
         if (unlocked.Contains("BlueGem")) Hide("Key");
 
@@ -78,7 +78,7 @@ public class KeyItemDisplay : MonoBehaviour
             Hide("Crystal2");
             Hide("Crystal3");
             Show("Crystal");
-            SaveManager.Instance.SaveFile.SetFlag("Crystal", true);
+            SaveManager.Instance?.SaveFile.SetFlag("Crystal", true);
         }
         if (unlocked.Contains("RedGem")) Hide("Crystal");
 
@@ -88,7 +88,7 @@ public class KeyItemDisplay : MonoBehaviour
             Hide("Plate2");
             Hide("Plate3");
             Show("Plate");
-            SaveManager.Instance.SaveFile.SetFlag("Plate", true);
+            SaveManager.Instance?.SaveFile.SetFlag("Plate", true);
         }
         if (unlocked.Contains("GreenGem")) Hide("Plate");
 

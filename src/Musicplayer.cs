@@ -93,8 +93,8 @@ public class MusicPlayer : MonoBehaviour
             source.PlayScheduled(delay);
 
             // Timing from the previous end keeps the clips gapless. For example, a 10 s clip with
-            // playOffset -0.5 schedules the next clip at 9.5 s.
-            lastClipEnd = delay + nextClip.AdjustedDuration;
+            // playOffset -0.5 schedules the next clip at 9.5 s, or at 4.75 s with pitch 2.
+            lastClipEnd = delay + nextClip.AdjustedDuration / source.pitch;
 
             if(currentClip + 1 == theme.clips.Length)
             {
@@ -113,7 +113,9 @@ public class MusicPlayer : MonoBehaviour
                 // The current clip loops until PlayTheme sets progressToClip past this index.
                 while(progressToClip <= currentClip)
                 {
-                    yield return new WaitForSecondsRealtime(source.clip.length - source.time - 1f);
+                    yield return new WaitForSecondsRealtime((source.clip.length - source.time) / source.pitch - 1f);
+                    // The next clip follows the pass that is playing now, not the first one.
+                    lastClipEnd = AudioSettings.dspTime + (source.clip.length - source.time + nextClip.playOffset) / source.pitch;
                 }
 
                 source.loop = false;
@@ -124,13 +126,15 @@ public class MusicPlayer : MonoBehaviour
             }
 
             // Waking about a second before the clip ends leaves time to schedule the next clip.
-            yield return new WaitForSecondsRealtime(source.clip.length - source.time - 1f);
+            yield return new WaitForSecondsRealtime((source.clip.length - source.time) / source.pitch - 1f);
         }
     }
 
     public void PlaySong(AudioClip clip, float delay = 0)
     {
         StopAllCoroutines();
+        source2.Stop();
+        ActiveTheme = null;
 
         if (clip == null)
         {

@@ -68,7 +68,7 @@ public class NewInputSystem : MonoBehaviour
 
     private void InputManager_onDeviceLost(PlayerInput obj)
     {
-       Debug.Log($"lost {obj.devices[0]}");
+       Debug.Log($"lost {obj.currentControlScheme}");
 
     }
 
@@ -85,7 +85,8 @@ public class NewInputSystem : MonoBehaviour
             canJumpAgain = Time.realtimeSinceStartup + Token.Buffer;
            
         }
-        // BlockInput stops direction updates but leaves rumble and up-jump running.
+        // BlockInput stops direction updates but leaves rumble and up-jump running. The stick is
+        // still remembered, so the held direction applies again once input is unblocked.
         if (BlockInput)
             return;
         // The last stick value is reapplied every frame because Move only fires when the value
@@ -176,7 +177,8 @@ public class NewInputSystem : MonoBehaviour
         var mag = v2.magnitude;
         if (v2 == Vector2.zero)
         {
-            Token.SetDirection(v2);
+            if (!BlockInput)
+                Token.SetDirection(v2);
         }
         else
         {
@@ -201,7 +203,8 @@ public class NewInputSystem : MonoBehaviour
         }
         Token.diagonalCrouch = DiagonalCrouch;
         inputMemory = v2;
-        Token.SetDirection(v2);
+        if (!BlockInput)
+            Token.SetDirection(v2);
     }
 
 

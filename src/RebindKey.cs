@@ -52,9 +52,10 @@ public class RebindKey : MonoBehaviour
             inputAction.action.AddBinding(new InputBinding());
         }
 
-        inputAction.action.Disable();
-
         OnStartOtherBind?.Invoke();
+
+        // Disabled after the running rebinds are cancelled, since their end enables the action again.
+        inputAction.action.Disable();
 
         // Disposed without callbacks, so the previous operation never runs OnEndRebind.
         if (operation != null && operation.started)

@@ -17,6 +17,7 @@ public class SpeechBubbler : MonoBehaviour {
 	public bool Run(GameObject source, string text)
 	{
 		if (!running) {
+			running = true;
 			StartCoroutine(RunText(source, text));
 			return true;
 		}
@@ -27,8 +28,6 @@ public class SpeechBubbler : MonoBehaviour {
 	{
 		yield return new WaitForFixedUpdate();
 		Arrow.worldObject = source.transform;
-		// Set only after the first fixed step, so two Run calls in the same frame can both start.
-		running = true;
 
 		// Full text in transparent color keeps the final layout fixed while letters are revealed.
 		Text.text = "<color=#00000000>"+text+"</color>";

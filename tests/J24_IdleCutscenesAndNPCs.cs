@@ -57,6 +57,8 @@ public class J24_IdleCutscenesAndNPCs : GameTest
         var guide = new GameObject("Guide", typeof(FollowMe));
         guide.transform.position = new Vector3(2, 0.5f);
         Host.Perform(InputOf(pc), "Move", Vector2.left);
+        Host.Step(1);
+        Assert.True(pc.transform.position.x >= -3);
         Host.Run(2);
         Assert.Equal(2, pc.transform.position.x, 0);
         guide.transform.position = new Vector3(2, 2.5f);
@@ -64,7 +66,7 @@ public class J24_IdleCutscenesAndNPCs : GameTest
         for (int i = 0; i < 30; i++, Host.Step()) top = Mathf.Max(top, pc.transform.position.y);
         Assert.True(top > 1.2f);
         guide.SetActive(false);
-        Host.Run(1);
+        Host.Run(1.5f);
         Assert.True(pc.transform.position.x < 0);
     }
 

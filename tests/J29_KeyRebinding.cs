@@ -81,6 +81,8 @@ public class J29_KeyRebinding : GameTest
         Assert.True(jump.enabled);
         Assert.False(a.ShowWhenBinding.activeSelf);
         a.OnStartRebind();
+        a.OnStartRebind();
+        Assert.False(jump.enabled);
         b.OnStartRebind();
         Assert.False(a.ShowWhenBinding.activeSelf);
         Assert.True(b.ShowWhenBinding.activeSelf);
@@ -139,5 +141,9 @@ public class J29_KeyRebinding : GameTest
         ev.enabled = false;
         Tap(pc, "Special");
         Assert.False(map.activeSelf);
+        var pad = new Gamepad();
+        Host.SetDevice(InputOf(pc), pad);
+        Host.ChangeDevice(pad, InputDeviceChange.Disconnected);
+        Assert.Equal(2, lost);
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -42,6 +43,15 @@ public class J39_Credits : GameTest
         credits.gameObject.SetActive(false);
         Host.Step(1);
         Assert.All(credits.Texts, t => Assert.True(t == null));
+    }
+
+    [Fact]
+    public void Random_order_puts_each_name_first_about_as_often()
+    {
+        int first = 0;
+        for (int i = 0; i < 300; i++)
+            if (new CreditsParser(new TextAsset("A\nB\nC")).GetRandom().First() == "C") first++;
+        Assert.InRange(first, 70, 130);
     }
 
     [Fact]

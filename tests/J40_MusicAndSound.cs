@@ -70,6 +70,36 @@ public class J40_MusicAndSound : GameTest
     }
 
     [Fact]
+    public void Triggered_intro_hands_over_at_the_end_of_its_pass_and_a_song_gives_way_to_the_theme_again()
+    {
+        var music = Music(out var theme);
+        Host.Run(9);
+        music.PlayTheme(theme, 1);
+        Host.Run(3.3f);
+        Assert.Equal(0, music.source2.time);
+        Host.Run(0.5f);
+        Assert.Equal("Loop", Playing(music));
+        music.PlaySong(Clip("Song"));
+        Host.Run(1);
+        Assert.Equal("Song", Playing(music));
+        music.PlayTheme(theme);
+        Host.Run(1);
+        Assert.Equal("Intro", Playing(music));
+    }
+
+    [Fact]
+    public void Theme_at_double_pitch_moves_on_when_the_faster_intro_ends()
+    {
+        var music = Music(out var theme);
+        theme.clips[0].ProgressionType = MusicTheme.ProgressionType.none;
+        Host.Step(1);
+        music.PlayTheme(null);
+        music.PlayTheme(theme, 0, 2);
+        Host.Run(2.8f);
+        Assert.Equal("Loop", Playing(music));
+    }
+
+    [Fact]
     public void Footsteps_take_the_zone_sound_and_the_pool_caps_one_shots()
     {
         Floor(40);
