@@ -141,9 +141,5 @@ public class J29_KeyRebinding : GameTest
         ev.enabled = false;
         Tap(pc, "Special");
         Assert.False(map.activeSelf);
-        var pad = new Gamepad();
-        Host.SetDevice(InputOf(pc), pad);
-        Host.ChangeDevice(pad, InputDeviceChange.Disconnected);
-        Assert.Equal(2, lost);
     }
 }

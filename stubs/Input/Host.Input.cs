@@ -63,8 +63,7 @@ namespace UnityEngine
         /// <summary>Pairs the PlayerInput with the device (e.g. a new DualShockGamepad), as when it is used; raises onControlsChanged on a change.</summary>
         public static void SetDevice(PlayerInput input, InputDevice device) => input.SwitchDevice(device);
 
-        /// <summary>Raises InputSystem.onDeviceChange, and onDeviceLost/onDeviceRegained of the PlayerInputs using the device
-        /// (a disconnected device is unpaired from them until it is reconnected).</summary>
+        /// <summary>Raises InputSystem.onDeviceChange, and onDeviceLost/onDeviceRegained of the PlayerInputs using the device.</summary>
         public static void ChangeDevice(InputDevice device, InputDeviceChange change)
         {
             InputSystem.InputSystem.RaiseDeviceChange(device, change);

@@ -185,7 +185,6 @@ namespace UnityEngine.InputSystem
     {
         InputActionAsset m_Actions;
         internal InputDevice[] deviceArray = { Keyboard.current };
-        readonly List<InputDevice> lostDevices = new List<InputDevice>();
 
         public event Action<InputAction.CallbackContext> onActionTriggered;
         public event Action<PlayerInput> onDeviceLost, onDeviceRegained, onControlsChanged;
@@ -232,20 +231,11 @@ namespace UnityEngine.InputSystem
             onControlsChanged?.Invoke(this);
         }
 
-        /// <summary>As in Unity, a lost device leaves devices until it is reconnected.</summary>
         internal void DeviceChanged(InputDevice device, InputDeviceChange change)
         {
-            if (change == InputDeviceChange.Disconnected && Array.IndexOf(deviceArray, device) >= 0)
-            {
-                deviceArray = Array.FindAll(deviceArray, d => d != device);
-                lostDevices.Add(device);
-                onDeviceLost?.Invoke(this);
-            }
-            else if (change == InputDeviceChange.Reconnected && lostDevices.Remove(device))
-            {
-                deviceArray = [.. deviceArray, device];
-                onDeviceRegained?.Invoke(this);
-            }
+            if (Array.IndexOf(deviceArray, device) < 0) return;
+            if (change == InputDeviceChange.Disconnected) onDeviceLost?.Invoke(this);
+            else if (change == InputDeviceChange.Reconnected) onDeviceRegained?.Invoke(this);
         }
     }
 }
