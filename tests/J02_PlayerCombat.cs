@@ -169,7 +169,7 @@ public class J02_PlayerCombat : GameTest
     {
         Fighter();
         ac.NeutralAttack = Move("Jab", 6);
-        ac.CounterAttack = Move("Counter", 6);
+        ac.CounterAttack = Move("Counter", 4);
         var input = InputOf(pc);
 
         Host.Perform(input, "Block");
@@ -179,35 +179,20 @@ public class J02_PlayerCombat : GameTest
         Tap(pc, "Attack");
         Host.Step(5);
         Assert.Equal("Counter", Playing);
+        pc.GetComponent<Animator>().state = null;
         Host.Release(input, "Block");
         Host.Step(60);
+        Assert.Null(Playing);
 
         Host.Perform(input, "Block");
         Host.Step(120);
         Assert.Equal(5, Struck(2));
         Assert.Equal(6, Struck(-2));
         Assert.True(pc.Flinching);
-    }
-
-    [Fact]
-    public void Counter_out_of_a_block_uses_the_press_once_and_a_parry_with_no_counter_pattern_keeps_blocking()
-    {
-        Fighter();
-        ac.NeutralAttack = Move("Jab", 6);
-        ac.CounterAttack = Move("Counter", 4);
-        var input = InputOf(pc);
-        Host.Perform(input, "Block");
-        Host.Step(3);
-        Struck(2);
-        Tap(pc, "Attack");
-        Host.Release(input, "Block");
-        Host.Step(5);
-        Assert.Equal("Counter", Playing);
-        pc.GetComponent<Animator>().state = null;
-        Host.Step(15);
-        Assert.Null(Playing);
 
         ac.CounterAttack = null;
+        Host.Release(input, "Block");
+        Host.Step(60);
         Host.Perform(input, "Block");
         Host.Step(3);
         Struck(2);
