@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Playables;
 
@@ -42,11 +43,7 @@ public class LightingStrikes : MonoBehaviour
         }
         var playables = new List<PlayableDirector>(LightningPatterns);
         // Shuffles a copy so the serialized array order is kept.
-        for (int i = playables.Count - 1; i > 0; i--)
-        {
-            int j = Random.Range(0, i + 1);
-            (playables[i], playables[j]) = (playables[j], playables[i]);
-        }
+        playables = playables.OrderBy(p => Random.value).ToList();
         for (int i = 0; i < count; i++)
         {
             playables[i].Play();
