@@ -28,9 +28,9 @@ public class AchivementMenu : MonoBehaviour
     /// <summary>
     /// Locked sets get a disabled, blacked-out button. Unlocked ones select their set on click.
     /// </summary>
-    private void ConfigureButton(Button b, bool active, SpriteSheets.CosmeticsSet set)
+    private void ConfigureButton(Button b, bool unlocked, SpriteSheets.CosmeticsSet set)
     {
-        if (active)
+        if (unlocked)
         {
             b.onClick.AddListener(() => Unlockables.ActiveSet = set);
         }

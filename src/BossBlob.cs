@@ -119,11 +119,11 @@ public class BossBlob : MobileEnemy
             projectiles++;
         for (int i = 0; i < projectiles; i++)
         {
-            var h = Instantiate(ProjectilePrefab);
-            h.transform.position = ProjectileSpawnAnchor.position;
-            h.transform.SetForward(Forward);
+            var projectile = Instantiate(ProjectilePrefab);
+            projectile.transform.position = ProjectileSpawnAnchor.position;
+            projectile.transform.SetForward(Forward);
             // Speed scales with distance and is kept between 0.5 and 1.1 times the base.
-            h.Direction *= Mathf.Clamp(0.23f + Random.value * 0.28f + Mathf.Clamp01(DistanceToPlayer*0.2f) * 0.6f, 0.5f, 1.1f);
+            projectile.Direction *= Mathf.Clamp(0.23f + Random.value * 0.28f + Mathf.Clamp01(DistanceToPlayer*0.2f) * 0.6f, 0.5f, 1.1f);
             AudioPool.PlaySound(transform.position, ProjectileSound, 0.3f, 1);
             yield return new WaitForSeconds(0.38f / Aggro);
         }
@@ -257,11 +257,11 @@ public class BossBlob : MobileEnemy
     {
         // The spike is placed radius below the centre, at the boss's feet.
         Vector3 pos = transform.position - new Vector3(0, radius);
-        var h = Instantiate(SpikePrefab, pos, Quaternion.identity);
-        h.transform.SetForward(Forward);
+        var spike = Instantiate(SpikePrefab, pos, Quaternion.identity);
+        spike.transform.SetForward(Forward);
         // The spike deals damage for only 0.4 s but stays visible for 1 s.
-        Destroy(h.GetComponent<PassiveHitbox>(), 0.4f);
-        Destroy(h, 1);
+        Destroy(spike.GetComponent<PassiveHitbox>(), 0.4f);
+        Destroy(spike, 1);
         ScreenShake.Shake(0.25f);
         ScreenShake.Quake(0.25f);
     }

@@ -4,11 +4,10 @@ public class BossEnemy : MonoBehaviour
 {
     private void Start()
     {
-        // Despite the handler's name, this runs on knockout, not on every hit.
-        GetComponent<Health>().OnKO += BossEnemy_OnStruck;
+        GetComponent<Health>().OnKO += BossEnemy_OnKO;
     }
 
-    private void BossEnemy_OnStruck(AttackData obj)
+    private void BossEnemy_OnKO(AttackData obj)
     {
         var speedrun = FindObjectOfType<SpeedrunClock>();
         if (speedrun)

@@ -73,13 +73,13 @@ public class Chase : MonoBehaviour
 
     void Accelerate()
     {
-        float inp = mobile.DirectionToPlayer;
-        TargetSpeed = inp * speed;
+        float direction = mobile.DirectionToPlayer;
+        TargetSpeed = direction * speed;
         // Speed changes by at most accel per tick; e.g. from 0 with accel 0.5 it takes 8 ticks to
         // reach speed 4.
         mobile.HMomentum = Mathf.Clamp(TargetSpeed, mobile.HMomentum - accel, mobile.HMomentum + accel);
         // Extra braking when facing away, and the enemy turns toward the player.
-        if (inp != mobile.Forward)
+        if (direction != mobile.Forward)
         {
             mobile.HMomentum *= traction;
             mobile.LookAtPlayer = true;

@@ -22,7 +22,7 @@ public class EnemyAnimator : MonoBehaviour
     Mobile mobile;
     EnemyMovePicker ai;
     SpriteRenderer render;
-    AttackPatternPlayer player;
+    AttackPatternPlayer attackPlayer;
     CeilingCamp ceilingCamp;
     bool track_speed, track_ground, track_flinch, track_swim, track_vertical, track_block, track_turn, track_relativeSpeed, track_camp;
     bool lastFaceRight;
@@ -36,8 +36,8 @@ public class EnemyAnimator : MonoBehaviour
 
     void Start()
     {
-        player = GetComponent<AttackPatternPlayer>();
-        if (player) { player.OnStart += _ => OnStart(); player.OnLandCancel += _ => OnLandCancel(); }
+        attackPlayer = GetComponent<AttackPatternPlayer>();
+        if (attackPlayer) { attackPlayer.OnStart += _ => OnStart(); attackPlayer.OnLandCancel += _ => OnLandCancel(); }
         Animator = GetComponent<Animator>();
         health = GetComponent<Health>();
         health.OnStruck += OnHurt;
@@ -111,14 +111,14 @@ public class EnemyAnimator : MonoBehaviour
             else
                 Animator.SetBool("Turn", false);
         }
-        if (player)
+        if (attackPlayer)
         {
             // While attacking or popped, the enemy draws in front; big enemies stay behind the
             // player in both cases.
             if (big)
-                render.sortingOrder = (player.Playing || ForcedPop) ? -2 : -3;
+                render.sortingOrder = (attackPlayer.Playing || ForcedPop) ? -2 : -3;
             else
-                render.sortingOrder = (player.Playing || ForcedPop) ? 1 : -1;
+                render.sortingOrder = (attackPlayer.Playing || ForcedPop) ? 1 : -1;
         }
     }
 

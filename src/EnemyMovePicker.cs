@@ -209,10 +209,10 @@ public class EnemyMovePicker : MonoBehaviour
         if (valid.Count > 0)
         {
 
-            var thing = UnityEngine.Random.Range(0, valid.Count);
-            if (valid[thing].cooldown > 0)
-                cooldowns[valid[thing]] = Time.timeSinceLevelLoad + valid[thing].cooldown;
-            return valid[thing].GetMove;
+            var index = UnityEngine.Random.Range(0, valid.Count);
+            if (valid[index].cooldown > 0)
+                cooldowns[valid[index]] = Time.timeSinceLevelLoad + valid[index].cooldown;
+            return valid[index].GetMove;
         }
         return null;
 

@@ -31,13 +31,13 @@ public class EquipmentList : MonoBehaviour
         Buttons = new ButtonButCooler[Stock.Count];
         for (int i = 0; i < Stock.Count; i++)
         {
-            var equip = Instantiate(EntryPrefab, ButtonParent);
+            var entry = Instantiate(EntryPrefab, ButtonParent);
             // A copy of i per entry; capturing i itself would give every button the final index.
             var capture = i;
             // Stock is read at click time, so replacing Stock without Rebuild changes what a
             // button refers to.
-            equip.OnClick += () => OnClick?.Invoke(Stock[capture]);
-            Buttons[i] = equip;
+            entry.OnClick += () => OnClick?.Invoke(Stock[capture]);
+            Buttons[i] = entry;
         }
 
         Refresh();

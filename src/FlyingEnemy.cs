@@ -40,19 +40,19 @@ public class FlyingEnemy : MobileEnemy
         }
         else
         {
-            float shm = VMomentum;
-            float shm2 = HMomentum;
+            float vertical = VMomentum;
+            float horizontal = HMomentum;
             // Velocity moves toward the remaining distance by at most acceleration per step, then
             // is capped. For example, target 5 above, VMomentum 0.2 and acceleration 0.1 give 0.3,
             // which is under climbSpeed 0.5.
-            shm = Mathf.Clamp(TargetDestination.y - transform.position.y, shm - acceleration, shm + acceleration);
-            shm = Mathf.Clamp(shm, -diveSpeed, climbSpeed);
-            shm2 =
-                Mathf.Clamp(TargetDestination.x - transform.position.x, shm2 - acceleration, shm2 + acceleration);
-            shm2 = Mathf.Clamp(shm2, -speed, speed);
+            vertical = Mathf.Clamp(TargetDestination.y - transform.position.y, vertical - acceleration, vertical + acceleration);
+            vertical = Mathf.Clamp(vertical, -diveSpeed, climbSpeed);
+            horizontal =
+                Mathf.Clamp(TargetDestination.x - transform.position.x, horizontal - acceleration, horizontal + acceleration);
+            horizontal = Mathf.Clamp(horizontal, -speed, speed);
 
-            VMomentum = shm;
-            HMomentum = shm2;
+            VMomentum = vertical;
+            HMomentum = horizontal;
         }
         base.FixedUpdate();
     }

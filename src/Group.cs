@@ -13,9 +13,9 @@ public class Group : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        foreach (EnemyMovePicker sm in Members) {
+        foreach (EnemyMovePicker member in Members) {
             // Any member spotting the player wakes the whole group.
-            sm.GetComponent<Sentry>().OnWakeUp += OnSpotHandler;
+            member.GetComponent<Sentry>().OnWakeUp += OnSpotHandler;
         }
         EnterState(State.idle);
         player = FindObjectOfType<PlatformingController>();
@@ -61,22 +61,22 @@ public class Group : MonoBehaviour
     }
 
     private void EnterState(bool patrol = false, bool sentry = false, bool chase = false, bool movePicker = false) {
-        foreach (EnemyMovePicker sm in Members) {
+        foreach (EnemyMovePicker member in Members) {
             // Knocked-out members get every behaviour disabled, whatever state is requested.
-            if (sm.GetComponent<Health>().KO) {
-                sm.GetComponent<Patrol>().enabled = false;
-                sm.GetComponent<Sentry>().enabled = false;
-                sm.GetComponent<Chase>().enabled = false;
-                sm.GetComponent<EnemyMovePicker>().enabled = false;
+            if (member.GetComponent<Health>().KO) {
+                member.GetComponent<Patrol>().enabled = false;
+                member.GetComponent<Sentry>().enabled = false;
+                member.GetComponent<Chase>().enabled = false;
+                member.GetComponent<EnemyMovePicker>().enabled = false;
             } else {
-                sm.GetComponent<Patrol>().enabled = patrol;
-                sm.GetComponent<Sentry>().enabled = sentry;
+                member.GetComponent<Patrol>().enabled = patrol;
+                member.GetComponent<Sentry>().enabled = sentry;
                 if (chase) {
-                    StartCoroutine(SlowWakeUp(sm.GetComponent<Chase>()));
+                    StartCoroutine(SlowWakeUp(member.GetComponent<Chase>()));
                 } else {
-                    sm.GetComponent<Chase>().enabled = false;
+                    member.GetComponent<Chase>().enabled = false;
                 }
-                sm.GetComponent<EnemyMovePicker>().enabled = movePicker;
+                member.GetComponent<EnemyMovePicker>().enabled = movePicker;
             }
         }
     }

@@ -41,7 +41,7 @@ public class Health : MonoBehaviour, IStrikeable, IHealth
     public void Strike(AttackData attackData)
     {
         // With magic1hp, a hit taken above 1 HP can bring health to 1 but not to 0.
-        var gainmana = magic1hp && Loss < MaxHP - 1;
+        var keepOneHP = magic1hp && Loss < MaxHP - 1;
         attackData.ignore = false;
         BeforeStruck?.Invoke(attackData);
         if (attackData.ignore)
@@ -55,7 +55,7 @@ public class Health : MonoBehaviour, IStrikeable, IHealth
         attackData.Struck = this;
 
         // Freezes the screen for a killing blow on an enemy still alive.
-        if (Loss < MaxHP && attackData.Damage >= HPLeft + bonusHealthLeft && !gainmana)
+        if (Loss < MaxHP && attackData.Damage >= HPLeft + bonusHealthLeft && !keepOneHP)
         {
             ScreenFreeze.Freeze(6);
         }
@@ -74,7 +74,7 @@ public class Health : MonoBehaviour, IStrikeable, IHealth
         }
         Loss = Loss > MaxHP ? MaxHP : Loss;
 
-        if (gainmana && KO)
+        if (keepOneHP && KO)
         {
             Loss = MaxHP - 1;
         }
@@ -114,13 +114,13 @@ public class Health : MonoBehaviour, IStrikeable, IHealth
         OnStruck?.Invoke(new AttackData() { Damage = damage });
     }
 
-    public void Heal(int damage)
+    public void Heal(int amount)
     {
-        Loss -= damage;
+        Loss -= amount;
         Loss = Loss < 0 ? 0 : Loss;
 
-        FloatingNumbers.SpawnText(transform.position, damage);
-        OnHeal?.Invoke(damage);
+        FloatingNumbers.SpawnText(transform.position, amount);
+        OnHeal?.Invoke(amount);
         // Healing out of KO lets the KO event fire again on the next kill.
         KOEventFired = KO;
     }

@@ -90,7 +90,7 @@ public class LiftFreeform : MonoBehaviour
         yield return new WaitForSeconds(startupTime);
         // Time scales with the farther end from the start position. From 0.25, 5 s gives 3.75 s.
         float compTime = timeInTransition * Mathf.Max(relativePosition, 1f - relativePosition);
-        var startFloat = relativePosition;
+        var startRelativePosition = relativePosition;
         float t = 0f;
         while (t < compTime)
         {
@@ -98,7 +98,7 @@ public class LiftFreeform : MonoBehaviour
             float offsetPerc = t / compTime;
             // The path value runs from the start value to the destination, so the trolley follows
             // the sagging curve.
-            offsetPerc = Mathf.Lerp(startFloat, destination, offsetPerc);
+            offsetPerc = Mathf.Lerp(startRelativePosition, destination, offsetPerc);
             trolley.position = PositionFor(offsetPerc);
             // Kept current during travel, so Update and Move see the true position.
             relativePosition = offsetPerc;

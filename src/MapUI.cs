@@ -92,10 +92,10 @@ public class MapUI : MonoBehaviour
         var range = RightAnchor.position.x - LeftAnchor.position.x;
         var deltaX = MapImage.transform.position.x - position.x + range / 4;
         deltaX = Mathf.Clamp(deltaX, -range / 2, range / 2);
-        var position2 = MapImage.transform.position;
+        var mapPosition = MapImage.transform.position;
         // Absolute world x is set from an offset, so this assumes the map image sits at x = 0 when
         // centered.
-        position2.x = deltaX;
-        MapImage.transform.position = position2;
+        mapPosition.x = deltaX;
+        MapImage.transform.position = mapPosition;
     }
 }

@@ -13,7 +13,7 @@ public class MoveResolver : MonoBehaviour
         // The box is radius wide on each side, so radius acts as the full edge length and the cast
         // travels exactly the requested distance.
         RaycastHit2D hit = Physics2D.BoxCast(transform.position, Vector2.one * radius, 0, distance, distance.magnitude, Solid);
-        int zHit = 0;
+        int wallSide = 0;
         bool complete = true;
 
         if (hit)
@@ -22,7 +22,7 @@ public class MoveResolver : MonoBehaviour
             // A horizontal wall side is only reported when the hit lies on the side we are moving
             // toward, so landing on a floor while walking gives 0.
             if (distance.x != 0 && Mathf.Sign(distance.x) == (Mathf.Sign(hit.point.x - transform.position.x)))
-                zHit = (int)(Mathf.Sign(hit.point.x - transform.position.x));
+                wallSide = (int)(Mathf.Sign(hit.point.x - transform.position.x));
 
             // A fraction of zero means we started touching; only the blocked horizontal part is then
             // dropped.
@@ -63,6 +63,6 @@ public class MoveResolver : MonoBehaviour
         }
         transform.position += (Vector3)distance;
 
-        return (hit, zHit, complete);
+        return (hit, wallSide, complete);
     }
 }

@@ -89,12 +89,12 @@ public class MusicPlayer : MonoBehaviour
 
             source.clip = nextClip.AudioClip;
 
-            var delay = lastClipEnd;
-            source.PlayScheduled(delay);
+            var clipStart = lastClipEnd;
+            source.PlayScheduled(clipStart);
 
             // Timing from the previous end keeps the clips gapless. For example, a 10 s clip with
             // playOffset -0.5 schedules the next clip at 9.5 s, or at 4.75 s with pitch 2.
-            lastClipEnd = delay + nextClip.AdjustedDuration / source.pitch;
+            lastClipEnd = clipStart + nextClip.AdjustedDuration / source.pitch;
 
             if(currentClip + 1 == theme.clips.Length)
             {

@@ -166,14 +166,14 @@ public class Otyugh : MobileEnemy
             // Reach is the intercept distance clamped between min(DeltaX, 1.5) and 6.5; for
             // example, 8 with DeltaX 3 gives 6.5. X speed is -0.8 times that plus ±0.5 noise. Y
             // speed adds 4 to 5.5 to the height gap.
-            float deltax = InterceptDistance(Mathf.Clamp(UnityEngine.Random.value * 2, 0f, 1.4f));
+            float reach = InterceptDistance(Mathf.Clamp(UnityEngine.Random.value * 2, 0f, 1.4f));
             var dx = DeltaX;
             if (dx > 1.5f)
                 dx = 1.5f;
-            deltax = Mathf.Clamp(deltax, dx, 6.5f);
+            reach = Mathf.Clamp(reach, dx, 6.5f);
             var p = Instantiate(Projectile);
             var dy = Player.transform.position.y - transform.position.y;
-            p.Direction = new Vector2(-deltax * .8f + UnityEngine.Random.value - .5f, 
+            p.Direction = new Vector2(-reach * .8f + UnityEngine.Random.value - .5f, 
                 DeltaX * .1f + dy + 4 + UnityEngine.Random.value * 1.5f);
             p.transform.position = ProjetileSpawnPoint.transform.position;
             UsefulShit.SetForward(p.transform, UsefulShit.Forward(transform));

@@ -95,10 +95,10 @@ public class PlatformingAnimator : MonoBehaviour, IControllable
         {
             // On slippery ground speed follows input, not momentum, and rises by half when pushing
             // against the slide direction.
-            float lerpsp = InputToken.AbsHor * 4;
+            float speed = InputToken.AbsHor * 4;
             if (InputToken.Horizontal != 0 && Mathf.Sign(pc.HMomentum) != pc.Forward)
-                lerpsp *= 1.5f;
-            Animator.SetFloat("Speed", lerpsp);
+                speed *= 1.5f;
+            Animator.SetFloat("Speed", speed);
         }
         else
             Animator.SetFloat("Speed", Mathf.Abs(pc.HMomentum));

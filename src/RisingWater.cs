@@ -36,12 +36,12 @@ public class RisingWater : MonoBehaviour, ResetManager.IOnReset
   private float SpeedFor(float y)
   {
     float speed = 1;
-    foreach(ChangeRisingWaterSpeed cb in speeds)
+    foreach(ChangeRisingWaterSpeed marker in speeds)
     {
       // Uses the last marker below the water; 1 if none.
-      if(cb.transform.position.y < transform.position.y)
+      if(marker.transform.position.y < transform.position.y)
       {
-        speed = cb.speed;
+        speed = marker.speed;
       }
       else
       {

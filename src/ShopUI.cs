@@ -14,13 +14,13 @@ public class ShopUI : MonoBehaviour
         EquipmentList.OnClick += EquipmentList_OnClick;
     }
 
-    private void EquipmentList_OnClick(Equipment obj)
+    private void EquipmentList_OnClick(Equipment equipment)
     {
         // Owned items do nothing; unaffordable ones shake the screen instead of buying.
-        if (PlayerInventory.Instance.Owned.Contains(obj)) return;
-        if(MoneyCounter.Held >= obj.price)
+        if (PlayerInventory.Instance.Owned.Contains(equipment)) return;
+        if(MoneyCounter.Held >= equipment.price)
         {
-            OnBuy(obj);
+            OnBuy(equipment);
         }
         else
         {

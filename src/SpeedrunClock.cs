@@ -37,10 +37,10 @@ public class SpeedrunClock : MonoBehaviour
     /// Loading StartingArea arms a start at the next dialogue end; Exploraforest starts the clock
     /// at once.
     /// </summary>
-    private void SceneLoadHandler(string obj, string entrance)
+    private void SceneLoadHandler(string sceneName, string entrance)
     {
-        Debug.Log(obj);
-        switch (obj)
+        Debug.Log(sceneName);
+        switch (sceneName)
         {
             case "StartingArea":
                 startOnEndCutscene = true;

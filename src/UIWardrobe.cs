@@ -28,13 +28,13 @@ public class UIWardrobe : MonoBehaviour {
 			{
 				var thebutton = Instantiate(ButtonPrefab, List);
 				buttons.Add(thebutton);
-				var thing = thebutton.GetComponent<EquipmentInfoBox>();
-				thing.Equipment = item;
+				var infoBox = thebutton.GetComponent<EquipmentInfoBox>();
+				infoBox.Equipment = item;
 				// Local copy gives each button's listener its own item.
 				var capture = item;
 				thebutton.GetComponent<Button>().onClick.AddListener(() => { button_onClick(capture); });
 				if (inventory.IsEquipped(item))
-					thing.Label.color = EquippedColor;
+					infoBox.Label.color = EquippedColor;
 			}
 		}
 		if (buttons.Count > 0)

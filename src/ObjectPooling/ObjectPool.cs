@@ -41,12 +41,12 @@ namespace ObjectPooling
 		{
 			// Takes any one free object. It returns right after removing it, so the set is never
 			// enumerated after the change.
-			foreach (var available in available)
+			foreach (var obj in available)
 			{
-				used.Add(available);
-				this.available.Remove(available);
-				available.SetActive(true);
-				return available;
+				used.Add(obj);
+				available.Remove(obj);
+				obj.SetActive(true);
+				return obj;
 			}
 			
 			// A new instance is made only when nothing is free, and it is parented under the pool.
