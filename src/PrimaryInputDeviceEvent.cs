@@ -42,7 +42,7 @@ public class PrimaryInputDeviceEvent : MonoBehaviour
                 break;
             case "Gamepad":
                 // Only the first paired device decides; DualShock types, which include DualSense,
-                // pick the PlayerStation prompts.
+                // pick the PlayStation prompts.
                 if (obj.devices[0] is DualShockGamepad)
                 {
                     OnDualSense?.Invoke();
