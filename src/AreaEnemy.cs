@@ -61,7 +61,7 @@ public class AreaEnemy : MonoBehaviour
 
     void Spawn() {
         GameObject o = Instantiate(Prefab);
-        float dir = (float)spawnDirection * 8;
+        float dir = spawnDirection * 8;
         // A spawnDirection of 0 picks a random side.
         if (dir == 0) dir = Random.value < 0.5f ? -8 : 8;
         // Spawns 8 units beside the camera centre, at the player's height plus up to 1.

@@ -89,7 +89,7 @@ public class AttackController : MonoBehaviour, IControllable
         pc = GetComponent<PlatformingController>();
         Animator = GetComponent<Animator>();
 
-        GetComponent<Health>().GetComponent<Health>().BeforeStruck += BeforeStruck;
+        GetComponent<Health>().BeforeStruck += BeforeStruck;
 
         mana = GetComponent<Mana>();
     }
@@ -150,7 +150,7 @@ public class AttackController : MonoBehaviour, IControllable
         }
         // Only true when the horizontal input equals the facing exactly.
         bool forward = InputToken.CurrentDirection.x == pc.Forward;
-        bool fairing = InputToken.Vertical < -0.25f;
+        bool down = InputToken.Vertical < -0.25f;
         bool TurnStrike = lastTurn > 0;
         // Burst is the only action allowed while flinching or blocking. It clears the flinch and,
         // like other specials, charges mana at its first strike.
@@ -202,7 +202,7 @@ public class AttackController : MonoBehaviour, IControllable
                 {
                     ap = AirAttack;
                 }
-                else if(DownAttack != null & fairing)
+                else if(DownAttack != null & down)
                 {
                     ap = DownAttack;
                 }
@@ -288,18 +288,17 @@ public class AttackController : MonoBehaviour, IControllable
                 HasBeenAir = true;
             }
             ApplySlipperySlope();
-            foreach(var item in frameData.Components)
+            foreach(AnimationComponent c in frameData.Components)
             {
                 // A component is active on frames startFrame to startFrame + activeFrames - 1,
                 // e.g. start 4 and 3 active frames give frames 4, 5, 6. The equality test still
                 // fires a component with 0 active frames once.
-                if (frame == item.startFrame || ( frame > item.startFrame && frame < item.startFrame + item.activeFrames))
+                if (frame == c.startFrame || ( frame > c.startFrame && frame < c.startFrame + c.activeFrames))
                 {
                     if (pc.Flinching)
                     {
                         break;
                     }
-                    AnimationComponent c = item;
                     // "hit" components run only after a strike in this attack has connected.
                     // "miss" components run only until one has.
                     if (c.precondition == Precondition.hit && !hit || 
@@ -586,11 +585,11 @@ public class AttackController : MonoBehaviour, IControllable
         int hitcount = this.Strike(KickHitbox,ad,hits);
         if (hitcount > 0)
         {
-            float currentMass = ad.StruckWeight - pc.Health.weight;
-            if (currentMass > -1)
+            float weightDifference = ad.StruckWeight - pc.Health.weight;
+            if (weightDifference > -1)
             {
-                pc.HMomentum *= 1-(Mathf.Clamp01(0.5f + currentMass) * 0.5f);
-                pc.HMomentum -= pc.Forward * Mathf.Clamp01(0.5f + currentMass) * ac.DamageCategory.KBForce();
+                pc.HMomentum *= 1-(Mathf.Clamp01(0.5f + weightDifference) * 0.5f);
+                pc.HMomentum -= pc.Forward * Mathf.Clamp01(0.5f + weightDifference) * ac.DamageCategory.KBForce();
             }
             HitEffectPool.PlayHitEffectAt(ac.powClip, ad.impactPoint,pc.Forward);
             OnDealDamage?.Invoke(ad, hitcount);

@@ -193,7 +193,7 @@ public class AttackPatternPlayer : MonoBehaviour
                     yield return Play(attackPattern.DPCancel);
                     state.Cancel();
                 }
-                else if(attackPattern.CrouchCancel != null && (Vector2)InputToken.CurrentDirection == Vector2.down) {
+                else if(attackPattern.CrouchCancel != null && InputToken.CurrentDirection == Vector2.down) {
                     InputToken.ClearAttack();
                     yield return new WaitForFixedUpdate();
                     Playing = null;
@@ -367,7 +367,7 @@ public class AttackPatternPlayer : MonoBehaviour
             // StruckWeight - Delta clamped to 0..1; 0.6 gives 1.8.
             Mobile.HMomentum *= 0.5f;
 
-            Mobile.HMomentum -= Mobile.Forward * 3f * Mathf.Clamp01(ad.StruckWeight * 1f - ad.Delta);
+            Mobile.HMomentum -= Mobile.Forward * 3f * Mathf.Clamp01(ad.StruckWeight - ad.Delta);
             // Freeze happens only when extra frames are set, and then lasts the category's freeze
             // frames plus the extras.
             if(ac.ExtraFreezeFrames > 0)

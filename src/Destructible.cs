@@ -16,7 +16,7 @@ public class Destructible : MonoBehaviour {
         if (ad.Struck.KO) {
             Destroy(gameObject);
             if (Drop) {
-                GameObject g = (GameObject)Instantiate(Drop);
+                GameObject g = Instantiate(Drop);
                 g.transform.position = transform.position;
                 Mobile m = g.GetComponent<Mobile>();
                 if (m) {

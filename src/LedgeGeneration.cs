@@ -26,12 +26,12 @@ public class LedgeGeneration : MonoBehaviour
 	{
 		// Children are collected first because destroying them while iterating the transform would
 		// skip entries.
-		List<Transform> Ls = new List<Transform>();
+		List<Transform> children = new List<Transform>();
 		foreach(Transform child in transform)
 		{
-			Ls.Add(child);
+			children.Add(child);
 		}
-		Ls.ForEach(c => DestroyImmediate(c.gameObject));
+		children.ForEach(c => DestroyImmediate(c.gameObject));
 	}
 	public bool ValidSpot(Vector3Int spot)
 	{
@@ -52,17 +52,17 @@ public class LedgeGeneration : MonoBehaviour
 	{
 		 // A Terrain tile takes precedence, and SemiSolid is consulted only when Terrain is empty.
 		 // Exluded must be assigned before Generate.
-		 var tile1 = Terrain.GetTile(spot);
-		if (tile1 == null && SemiSolid)
+		 var tile = Terrain.GetTile(spot);
+		if (tile == null && SemiSolid)
 		{
-            tile1= SemiSolid.GetTile(spot);
+            tile= SemiSolid.GetTile(spot);
 		}
 
-		if (tile1 == null)
+		if (tile == null)
 		{
 			return false;
 		}
-		return Exluded.Contains(tile1);
+		return Exluded.Contains(tile);
 	}
 
 	bool IsOpen(Vector3Int spot)
@@ -76,9 +76,9 @@ public class LedgeGeneration : MonoBehaviour
     public void Place(Vector3Int spot)
 	{
 		// Half-unit offset, so a cell corner at (3,2) places the marker at (3.5,2.5).
-		var offset = Terrain.CellToWorld(spot)  +new Vector3(0.5f,0.5f);
-		var ins = (Transform)Instantiate(Prefab);
-		ins.position = offset;
+		var position = Terrain.CellToWorld(spot)  +new Vector3(0.5f,0.5f);
+		var ins = Instantiate(Prefab);
+		ins.position = position;
 		ins.SetParent(transform);
 	}
 }

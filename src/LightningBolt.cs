@@ -25,14 +25,14 @@ public class LightningBolt : MonoBehaviour
     {
       transform.eulerAngles = new Vector3(0, 0, 90);
     }
-    int mask = LayerMask.GetMask("Solid", "LightningRelay");
+    int mask = LayerMask.GetMask(Layers.Solid, "LightningRelay");
     // Starts half a unit out so the ray does not hit the collider of the relay that fired it;
     // range is capped at 50.
     RaycastHit2D hit = Physics2D.Raycast(source + direction * 0.5f, direction, 50, mask);
-    Vector2 target = hit ? hit.point : source + direction * 50;
+    Vector2 end = hit ? hit.point : source + direction * 50;
     // Centres the sprite between both ends so a vertical sprite of length size spans them.
-    transform.position = (Vector3)(source * 0.5f + target * 0.5f);
-    float size = (source - target).magnitude;
+    transform.position = (Vector3)(source * 0.5f + end * 0.5f);
+    float size = (source - end).magnitude;
     // Bolts shorter than 0.75 never fire, so a relay flush against a wall shows nothing.
     if (size < 0.75f)
     {

@@ -111,8 +111,7 @@ public class NewInputSystem : MonoBehaviour
         switch (e.action.name)
         {
             case "Move":
-                var v2 = e.ReadValue<Vector2>();
-                HandleAxisInput(v2);
+                HandleAxisInput(e.ReadValue<Vector2>());
                 break;
             case "Attack":
                 if (BlockInput)
@@ -171,40 +170,40 @@ public class NewInputSystem : MonoBehaviour
 
    
 
-    void HandleAxisInput(Vector2 v2)
+    void HandleAxisInput(Vector2 direction)
     {
         
-        var mag = v2.magnitude;
-        if (v2 == Vector2.zero)
+        var mag = direction.magnitude;
+        if (direction == Vector2.zero)
         {
             if (!BlockInput)
-                Token.SetDirection(v2);
+                Token.SetDirection(direction);
         }
         else
         {
-               var x = Mathf.Abs(v2.x);
-               var y = Mathf.Abs(v2.y);
+               var x = Mathf.Abs(direction.x);
+               var y = Mathf.Abs(direction.y);
                 // Magnitude snaps to steps of 0.5. A half tilt becomes 0.15 + 0.4|x|; for example,
                 // x 0.5 gives 0.35.
                 mag = Mathf.Round(mag * 2) / 2;
 
                 if(mag == 0.5f)
-                    mag = 0.15f + Mathf.Abs(v2.x * 0.4f);
+                    mag = 0.15f + Mathf.Abs(direction.x * 0.4f);
                 // Near vertical (|x| < |y|/2) gives up or down only. Near horizontal gives
                 // horizontal only. Otherwise the result is diagonal, with vertical always ±1.
                 if(x * 2 < y)
-                    v2 = new Vector2(0, Mathf.Sign(v2.y));
+                    direction = new Vector2(0, Mathf.Sign(direction.y));
                 else if(y*2 < x)
-                    v2 = new Vector2(Mathf.Sign(v2.x) * mag, 0);
+                    direction = new Vector2(Mathf.Sign(direction.x) * mag, 0);
                 else
-                    v2 = new Vector2(Mathf.Sign(v2.x) * mag, Mathf.Sign(v2.y));
+                    direction = new Vector2(Mathf.Sign(direction.x) * mag, Mathf.Sign(direction.y));
 
           
         }
         Token.diagonalCrouch = DiagonalCrouch;
-        inputMemory = v2;
+        inputMemory = direction;
         if (!BlockInput)
-            Token.SetDirection(v2);
+            Token.SetDirection(direction);
     }
 
 

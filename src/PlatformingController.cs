@@ -194,21 +194,21 @@ public class PlatformingController : Mobile, IControllable {
             // The ledge must sit above the body; 0.4 - radius keeps the player from grabbing one
             // at foot height.
             if (ray && ray.transform.position.y > transform.position.y + 0.4f - radius) {
-                WallGrabPoint position = ray.collider.GetComponent<WallGrabPoint>();
+                WallGrabPoint point = ray.collider.GetComponent<WallGrabPoint>();
                 
                 if (!Grounded || movement != 0) {
-                    if (Forward == position.Forward && !Grounded) {
-                        HangToLedge(position);
+                    if (Forward == point.Forward && !Grounded) {
+                        HangToLedge(point);
                         base.FixedUpdate();
                         return;
                     }
-                    if (Mathf.Sign(movement) == position.Forward && !Grounded && movement != 0) {
-                        HangToLedge(position);
+                    if (Mathf.Sign(movement) == point.Forward && !Grounded && movement != 0) {
+                        HangToLedge(point);
                         base.FixedUpdate();
                         return;
                     }
-                    if (movement != 0 && Mathf.Sign(movement) == position.Forward) {
-                        HangToLedge(position);
+                    if (movement != 0 && Mathf.Sign(movement) == point.Forward) {
+                        HangToLedge(point);
                         base.FixedUpdate();
                         return;
                     }
@@ -292,17 +292,17 @@ public class PlatformingController : Mobile, IControllable {
         }
 
         if (TargetMovement != HMomentum) {
-            float Acceleration = VMomentum < 0 && TargetMovement != 0 ? AirAccelerationFalling : AirAcceleration;
+            float airAcceleration = VMomentum < 0 && TargetMovement != 0 ? AirAccelerationFalling : AirAcceleration;
             // Blends from ground to air acceleration over about a third of a second after leaving
             // the ground.
-            Acceleration = Mathf.Lerp(this.Acceleration, Acceleration, (Time.timeSinceLevelLoad - lastGrounded) * 3);
+            airAcceleration = Mathf.Lerp(this.Acceleration, airAcceleration, (Time.timeSinceLevelLoad - lastGrounded) * 3);
             float Change = Sliding 
                 ? this.Acceleration * 0.2f * Time.fixedDeltaTime 
                 : (Grounded && SlipperyGround 
                     ? this.Acceleration * 0.1f * Time.fixedDeltaTime 
                     : (Grounded 
                         ? this.Acceleration * Time.fixedDeltaTime 
-                        : Acceleration * Time.fixedDeltaTime));
+                        : airAcceleration * Time.fixedDeltaTime));
             if (!Grounded) {
                 TargetMovement = Mathf.Clamp(TargetMovement, AirClampMin, AirClampMax);
             }
@@ -350,16 +350,16 @@ public class PlatformingController : Mobile, IControllable {
         base.FixedUpdate();
     }
 
-    private void HangToLedge(WallGrabPoint position) {
+    private void HangToLedge(WallGrabPoint point) {
         
-        FaceRight = position.Forward == 1;
-        Climbable = !position.HangOnly;
-        transform.position = position.transform.position;
+        FaceRight = point.Forward == 1;
+        Climbable = !point.HangOnly;
+        transform.position = point.transform.position;
         HMomentum = 0;
         VMomentum = 0;
         // A grounded grab of a climbable ledge starts at 0.66, skipping the hang and climbing at
         // once.
-        LedgeGrabDuration = Grounded && !position.HangOnly ? 0.66f : 1.12f;
+        LedgeGrabDuration = Grounded && !point.HangOnly ? 0.66f : 1.12f;
         Suspend = true;
     }
     
@@ -458,12 +458,12 @@ public class PlatformingController : Mobile, IControllable {
         AllowStairs = false;
         AllowSemiSolids = true;
 
-        bool ground = Physics2D.BoxCast(new Vector2(transform.position.x, transform.position.y - radius - 0.05f), new Vector2(radius, 0.07f), 0, new Vector2(0, -1), 0.2f, (int)Stairs);
+        bool stairsBelow = Physics2D.BoxCast(new Vector2(transform.position.x, transform.position.y - radius - 0.05f), new Vector2(radius, 0.07f), 0, new Vector2(0, -1), 0.2f, Stairs);
         if (OnStairs) {
             AllowStairs = true;
         }
 
-        if (InputToken.CurrentDirection.y == -1 && ground) {
+        if (InputToken.CurrentDirection.y == -1 && stairsBelow) {
             AllowSemiSolids = false;
             AllowStairs = true;
         }
@@ -473,12 +473,12 @@ public class PlatformingController : Mobile, IControllable {
         }
         // In the air, holding down with no stairs below ignores stairs, otherwise stairs stay
         // solid to land on.
-        if (!Grounded && InputToken.CurrentDirection.y == -1 && !ground) {
+        if (!Grounded && InputToken.CurrentDirection.y == -1 && !stairsBelow) {
             AllowStairs = false;
         } else if (!Grounded) {
             AllowStairs = true;
         }
 
-        OnStairs = AllowStairs && ground;
+        OnStairs = AllowStairs && stairsBelow;
     }
 }
