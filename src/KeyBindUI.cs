@@ -86,10 +86,10 @@ public class KeyBindUI : MonoBehaviour
             }
     }
 
-    void OnApplyRebind(InputActionRebindingExtensions.RebindingOperation operation, string something)
+    void OnApplyRebind(InputActionRebindingExtensions.RebindingOperation operation, string path)
     {
         Debug.Log(operation);
-        Debug.Log(something);
+        Debug.Log(path);
         buttonTexts[operation.action.name].text = operation.action.GetBindingDisplayString();
     }
 

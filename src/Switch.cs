@@ -13,14 +13,14 @@ public class Switch : MonoBehaviour
   private float cooldown;
   void Start()
   {
-    GetComponent<Health>().BeforeStruck += LiftSwitch_OnStruck;
+    GetComponent<Health>().BeforeStruck += Health_BeforeStruck;
     if (Interactable)
     {
       Interactable.OnInteract += DoSwitch;
     }
   }
 
-  private void LiftSwitch_OnStruck(AttackData obj)
+  private void Health_BeforeStruck(AttackData obj)
   {
     // The hit is ignored so the switch takes no damage.
     obj.ignore = true;

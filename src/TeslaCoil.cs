@@ -35,7 +35,7 @@ public class TeslaCoil : MonoBehaviour
     GlowAnimation1.gameObject.SetActive(false);
     GlowAnimation2.gameObject.SetActive(false);
     LightningBolt.SetActive(false);
-    StartCoroutine(ThemRoutine());
+    StartCoroutine(CycleRoutine());
   }
 
   private void OnDisable()
@@ -44,7 +44,7 @@ public class TeslaCoil : MonoBehaviour
     StopAllCoroutines();
   }
 
-  private IEnumerator ThemRoutine()
+  private IEnumerator CycleRoutine()
   {
     // Offset delays the start in steps of 150 physics steps per unit, so coils can be staggered.
     yield return WaitFrames((int)(offset * 150));
