@@ -15,7 +15,7 @@ public class PlaceUnderTarget : MonoBehaviour, IAttackSpawnedObject
     {
         set
         {
-            RaycastHit2D hit = Physics2D.Raycast(value.transform.position, Vector2.down, 6, LayerMask.GetMask("Solid"));
+            RaycastHit2D hit = Physics2D.Raycast(value.transform.position, Vector2.down, 6, LayerMask.GetMask(Layers.Solid));
             if (hit)
                 transform.position = hit.point;
         }
